@@ -105,6 +105,7 @@ namespace evrilix.ListLabel12
 		private string m_sProjectPassword = string.Empty;
 
 		private LlLanguage m_Language = LlLanguage.Default;
+		private int m_LCID;
 
 		private object m_PreviewControl;
 
@@ -402,6 +403,7 @@ namespace evrilix.ListLabel12
 
 			if (culture != null)
 			{
+				m_LCID = culture.LCID;
 				Core.LlJobOpenLCID(culture.LCID);
 			}
 			else
@@ -500,7 +502,7 @@ namespace evrilix.ListLabel12
 			if (m_DesignerFunctions.Count > 0 || m_DesignerObjects.Count > 0)
 			{
 				IntPtr dwLLXPtr = Marshal.GetIUnknownForObject(this);
-				m_Core.LlSetOption(LlOption.LLXInterface, dwLLXPtr.ToInt32());
+				m_Core.LlSetOption(LlOption.LLXInterface, dwLLXPtr);
 				Marshal.Release(dwLLXPtr);
 			}
 		}
@@ -521,6 +523,11 @@ namespace evrilix.ListLabel12
 			TimeSpan days = dayStart - baseDate;
 			TimeSpan time = myDate - dayStart;
 			return days.TotalDays + time.TotalSeconds / 86400d;
+		}
+
+		internal double GetOleDate(DateTime date)
+		{
+			return DateToJulian(date);
 		}
 
 		protected DateTime JulianToDate(double myDate)
@@ -2239,6 +2246,13 @@ namespace evrilix.ListLabel12
 				LlDialogBitmapButton oldDialogButtons = DialogButtons;
 				LlDialogFrame oldDialogFrame = DialogFrame;
 				LlDialogMode oldDialogMode = DialogMode;
+				int oldExpressionSeparator = ExpressionSeparator;
+				int oldLockNextChar = LockNextChar;
+				int oldPhantomSpace = PhantomSpace;
+				int oldTab = Tab;
+				int oldTextQuote = TextQuote;
+				LlUnits oldUnit = Unit;
+				Rectangle oldPreviewRectangle = PreviewRectangle;
 				// --> END REMEMBER THE OPTIONS
 
 				if (oldJobOpen)
@@ -2251,7 +2265,11 @@ namespace evrilix.ListLabel12
 				}
 
 				m_Core.LlSetOption(LlOption.MaxRtfVersion, m_MaxRTFVersion);
-				m_Core.LlJobOpen((int)Language);
+				// A job opened for a culture reopens for it while no language is set.
+				if (m_LCID != 0 && Language == LlLanguage.Default)
+					m_Core.LlJobOpenLCID(m_LCID);
+				else
+					m_Core.LlJobOpen((int)Language);
 
 				if (oldJobOpen)
 				{
@@ -2290,6 +2308,13 @@ namespace evrilix.ListLabel12
 					DialogFrame = oldDialogFrame;
 					DialogMode = oldDialogMode;
 					NoPrintJobSupervision = oldNoPrintJobSupervision;
+					ExpressionSeparator = oldExpressionSeparator;
+					LockNextChar = oldLockNextChar;
+					PhantomSpace = oldPhantomSpace;
+					Tab = oldTab;
+					TextQuote = oldTextQuote;
+					Unit = oldUnit;
+					PreviewRectangle = oldPreviewRectangle;
 					// <-- END RESTORE THE OPTIONS
 				}
 
@@ -3756,8 +3781,8 @@ namespace evrilix.ListLabel12
 			get
 			{
 				string sKey = string.Format("Software\\evrilix\\CMBTLL\\{0}", System.Diagnostics.Process.GetCurrentProcess().ProcessName);
-				RegistryKey key = Registry.CurrentUser.OpenSubKey(sKey);
-				return key.GetValue("LastFile").ToString();
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(sKey))
+					return key.GetValue("LastFile").ToString();
 			}
 		}
 
