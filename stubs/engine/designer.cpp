@@ -84,8 +84,9 @@ void BuildTables(Job *j, Project &p)
 		for (const std::string &t : j->tables)
 			added = added || NamesEqual(j, t, table);
 		for (const std::string &seen : path)
-			if (!added || NamesEqual(j, seen, table))
-				return;                                     /* not added, or a relation cycle */
+			added = added && !NamesEqual(j, seen, table);   /* not on the path: no relation cycle */
+		if (!added)
+			return;
 		ProjectTable t;
 		t.depth = depth;
 		t.name = table;
