@@ -13,7 +13,7 @@ fi
 dotnet build tests -c Release -nologo -v q
 out=tests/bin/Release/net48
 xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-	"$out/ListLabel12.Tests.dll" -noshadow -parallel none -xml "$out/results.xml"
+	"$out/ListLabel12.Tests.dll" -noshadow -xml "$out/results.xml"
 python3 - "$out/results.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
 a = ET.parse(sys.argv[1]).getroot().find("assembly")

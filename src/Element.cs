@@ -195,12 +195,12 @@ namespace evrilix.ListLabel12
 
 		/// <summary>
 		/// Adds each column of the row as "&lt;prefix&gt;.&lt;column&gt;", or "&lt;prefix&gt;&lt;column&gt;" when
-		/// the prefix ends with ':'. A handler sees each column (its name without the prefix) first
+		/// the prefix ends with ':' or is empty. A handler sees each column (its name without the prefix) first
 		/// and may rename it, change its value or suppress it.
 		/// </summary>
 		public void AddFromDataRow(DataRow row, string prefix, AutoDefineElementHandler handler)
 		{
-			if (!prefix.EndsWith(":"))
+			if (prefix.Length > 0 && !prefix.EndsWith(":"))
 				prefix += ".";
 			foreach (DataColumn column in row.Table.Columns)
 			{

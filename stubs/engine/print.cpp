@@ -81,6 +81,12 @@ struct Page
 const char *const TypeNames[] = { "?", "Label", "List", "Card" };
 const char *const ModeNames[] = { "Export", "Preview", "PreviewControl" };
 
+std::string PrintOptionName(int option)
+{
+	static const char *const names[] = { "Copies", "Copies_Supported", "Dialog_Destination", "Dialog_OnlyPrinterCopies", "LastPage", "StartPage" };
+	return option >= LL_PRNOPT_COPIES && option <= LL_PRNOPT_STARTPAGE ? names[option - 1] : std::to_string(option);
+}
+
 bool Preview(int mode) { return mode == LL_PRINT_PREVIEW || mode == LL_PRINT_PREVIEWCONTROL; }
 
 std::string Folder(const std::string &file)
@@ -592,7 +598,7 @@ int LlPrintEnd(int hJob, int nPages)
 int LlPrintSetOption(int hJob, int nOption, intptr_t nValue)
 {
 	JOB("LlPrintSetOption");
-	Log(j, "LlPrintSetOption option=%d value=%lld", nOption, (long long)nValue);
+	Log(j, "LlPrintSetOption option=%s value=%lld", PrintOptionName(nOption).c_str(), (long long)nValue);
 	if (nOption == LL_PRNOPT_STARTPAGE)
 		State(j).firstPage = (int)nValue;
 	else
@@ -610,7 +616,7 @@ int LlPrintGetOption(int hJob, int nOption, intptr_t *pnValue)
 		: nOption == LL_PRNOPT_LASTPAGE ? INT32_MAX
 		: nOption == LL_PRNOPT_DIALOG_DESTINATION ? (Preview(s.mode) ? 2 : 1)
 		: nOption == LL_PRNOPT_COPIES || nOption == LL_PRNOPT_COPIES_SUPPORTED ? 1 : 0;
-	Log(j, "LlPrintGetOption option=%d -> %lld", nOption, (long long)value);
+	Log(j, "LlPrintGetOption option=%s -> %lld", PrintOptionName(nOption).c_str(), (long long)value);
 	if (!pnValue)
 		return -18;
 	*pnValue = value;
@@ -620,7 +626,7 @@ int LlPrintGetOption(int hJob, int nOption, intptr_t *pnValue)
 int LlPrintSetOptionString(int hJob, int nOption, const llchar *pszValue)
 {
 	JOB("LlPrintSetOptionString");
-	Log(j, "LlPrintSetOptionString option=%d value=%s", nOption, Quote(pszValue).c_str());
+	Log(j, "LlPrintSetOptionString option=%s value=%s", nOption == LL_PRNOPTSTR_EXPORT ? "Export" : std::to_string(nOption).c_str(), Quote(pszValue).c_str());
 	if (nOption == LL_PRNOPTSTR_EXPORT)
 		State(j).exportTarget = U8(pszValue);
 	return 0;
