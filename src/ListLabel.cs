@@ -456,7 +456,7 @@ namespace evrilix.ListLabel12
 			InterCharSpacing = false;
 			IncludeFontDescent = false;
 			UseChartFields = false;
-			EnableCallbacks = true;
+			EnableCallbacks = enableCallbacks;
 			Dialog3DText = LlDialog3DText.Texts_2D;
 			CompressStorage = true;
 			PreviewZoom = 100;	// 100%
@@ -802,6 +802,7 @@ namespace evrilix.ListLabel12
 
 						// Marshal data from a managed object to an unmanaged block of memory.
 						Marshal.StructureToPtr(e.CallbackData, lParam, true);
+						e.Dispose();
 					}
 					break;
 
@@ -815,6 +816,7 @@ namespace evrilix.ListLabel12
 
 						// Marshal data from a managed object to an unmanaged block of memory.
 						Marshal.StructureToPtr(e.CallbackData, lParam, true);
+						e.Dispose();
 					}
 					break;
 
@@ -828,6 +830,7 @@ namespace evrilix.ListLabel12
 
 						// Marshal data from a managed object to an unmanaged block of memory.
 						Marshal.StructureToPtr(e.CallbackData, lParam, true);
+						e.Dispose();
 					}
 					break;
 

@@ -108,6 +108,19 @@ typedef char16_t llchar;
 #define LL_COLORING_PROGRAM 1
 #define LL_COLORING_DONTCARE 2
 
+/* The stand-in's own numbers in callback structures (the event arguments give them as int):
+   LL_OBJECT.nType, the printed object's type */
+#define LL_OBJ_TEXT 1
+#define LL_OBJ_TABLE 2
+#define LL_OBJ_CHART 3
+#define LL_OBJ_LABEL 4                  /* a label's or card's text */
+/* LL_TABLELINE.nType and LL_TABLEFIELD.nType: the stand-in's tables have data lines only */
+#define LL_TABLE_LINE_DATA 1
+/* LL_PRINTJOBINFO.nState: a printer job's states, in order */
+#define LL_PRINTJOB_SPOOLING 1
+#define LL_PRINTJOB_PRINTING 2
+#define LL_PRINTJOB_DONE 3
+
 /* LlFieldType */
 #define LL_TEXT 1
 #define LL_NUMERIC 2

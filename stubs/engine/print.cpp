@@ -14,10 +14,15 @@
  *   chart: a | b                   a chart row (printed after its table)
  *   label: a | b                   a label (card: for a card) with its text lines
  *   object: Name                   a designer object drawn on the page
+ *   hidden: Table                  an object that the DrawObject callback hid (Text, Table, Chart, Label)
+ * A text line, column or label line whose expression is exactly the name of a user-object variable
+ * (or field) prints that user object: DrawUserObject in its area instead of its text.
  * Log lines (beside one "<Function> ..." line per call):
  *   Print page=1 line="a | b"      each transcript line as its page is drawn
  *   Print page=1 end lines=5       each page drawn
  *   Callback InfoMeter total=4 current=2, Callback FailsFilter, Callback ExpressionError text="..."
+ *   Callback ChangeDCPropertiesPage printer="Stand-in printer" -> 0   (HostPrinter, ...Create, ...Doc)
+ *   Callback PrintJobInfo job=1 state=3                               (printer only)
  *   Viewer page=1 line="..."        the viewer's pages (read back from the preview file)
  *   Viewer button=Close id=6 state=Enabled -> 0 ; Viewer click=Close id=6 -> 0
  */
@@ -26,6 +31,7 @@
 #include "storage.h"
 
 #include <algorithm>
+#include <atomic>
 #include <cstdio>
 #include <cstdlib>
 #include <cstring>
@@ -34,9 +40,7 @@ namespace {
 
 /* the libgdiplus flat API used here (no header ships with it) */
 struct GpRectF { float x, y, width, height; };
-struct GpStartupInput { uint32_t version; void *debugEvent; int suppressThread, suppressCodecs; };
 extern "C" {
-int GdiplusStartup(uintptr_t *token, const GpStartupInput *input, void *output);
 int GdipCreateBitmapFromScan0(int width, int height, int stride, int format, unsigned char *scan0, void **bitmap);
 int GdipGetImageGraphicsContext(void *image, void **graphics);
 int GdipGraphicsClear(void *graphics, uint32_t color);
@@ -60,6 +64,7 @@ struct Line
 	std::string text;                                       /* the transcript line */
 	std::vector<std::string> cells;                         /* table rows: the columns; labels: the text lines */
 	int depth = 0;                                          /* table rows: the sub-table level */
+	std::vector<std::string> userObjects;                   /* per cell (text lines: [0]): the user object it prints, or "" */
 };
 
 /* What a page holds until it is drawn: its objects in print order. */
@@ -118,17 +123,6 @@ std::string JoinCells(const std::vector<std::string> &cells)
 std::string PreviewPath(const std::string &file, const std::string &tempPath)
 {
 	return Join(tempPath.empty() ? Folder(file) : tempPath, Stem(file) + ".ll");
-}
-
-void StartGdiplus()
-{
-	static bool started = false;
-	if (started)
-		return;
-	uintptr_t token;
-	GpStartupInput input = { 1, nullptr, 0, 0 };
-	void *output[2];
-	started = GdiplusStartup(&token, &input, output) == 0;
 }
 
 } // namespace
@@ -192,6 +186,23 @@ std::vector<std::string> EvalAll(Job *j, const std::vector<std::shared_ptr<Expr>
 	return values;
 }
 
+/* Per expression: the user object it prints (its text is exactly the name of a user-object variable, or field), or "" */
+std::vector<std::string> UserObjects(Job *j, const std::vector<std::string> &texts, bool fields)
+{
+	std::vector<std::string> names;
+	for (const std::string &text : texts)
+	{
+		names.push_back("");
+		for (int set = DEF_VARIABLES; set <= (fields ? DEF_FIELDS : DEF_VARIABLES); set++)
+		{
+			const Definition *d = FindDefinition(j, set, text);
+			if (d && (d->type == LL_DRAWING_USEROBJ || d->type == LL_DRAWING_USEROBJ_DLG))
+				names.back() = d->name;
+		}
+	}
+	return names;
+}
+
 void AddLine(PrintState &s, const char *object, const Line &line)
 {
 	std::vector<Object> &objects = s.pages.back().objects;
@@ -223,44 +234,131 @@ template <class F> void WithDC(Canvas &c, F f)
 	GdipReleaseDC(c.graphics, hdc);
 }
 
+/* A string of a callback structure after the callback: the wrapper that writes the structure back
+   (StructureToPtr(..., true)) frees ours, and under Mono the new one points into managed memory */
+void FreeIfOurs(llchar *sent, llchar *now)
+{
+	if (now == sent)
+		free(sent);
+}
+
+/* A callback with LL_PRINTER: the stand-in printer and a DC, the page's or one made for the call */
+int PrinterCallback(Job *j, int msg, const char *name, Canvas *page = nullptr)
+{
+	Canvas made;
+	void *bitmap = nullptr;
+	if (!page)
+	{
+		StartGdiplus();
+		GdipCreateBitmapFromScan0(PageWidth, PageHeight, 0, PixelFormat32bppARGB, nullptr, &bitmap);
+		GdipGetImageGraphicsContext(bitmap, &made.graphics);
+	}
+	LL_PRINTER sent = { MallocU16("Stand-in printer"), 0 }, p = sent;
+	int answer = 0;
+	WithDC(page ? *page : made, [&](intptr_t hdc) { p.hDC = hdc; answer = Callback(j, msg, (intptr_t)&p); });
+	FreeIfOurs(sent.pszPrinter, p.pszPrinter);
+	if (bitmap)
+		GdipDeleteGraphics(made.graphics), GdipDisposeImage(bitmap);
+	Log(j, "Callback %s printer=\"Stand-in printer\" -> %d", name, answer);
+	return answer;
+}
+
 void Transcript(Job *j, Page &page, const std::string &line)
 {
 	page.transcript.push_back(line);
 	Log(j, "Print page=%d line=%s", page.number, Quote(line).c_str());
 }
 
-/* One object of the page, from y down. */
+/* A text in its area, or the user object it prints: DrawUserObject with its contents and the project's parameters */
+void DrawCell(Job *j, PrintState &s, Canvas &c, const std::string &text, const std::string &userObject, const LLRECT &r)
+{
+	if (userObject.empty())
+		return DrawText(c, text, r.left, r.top, r.right - r.left);
+	std::string parameters;
+	for (const auto &u : s.project.userObjects)
+		if (NamesEqual(j, u.first, userObject))
+			parameters = u.second;
+	LL_DRAWUSEROBJ sent = { MallocU16(userObject), MallocU16(text), MallocU16(parameters), 0, r }, d = sent;
+	WithDC(c, [&](intptr_t hdc) { d.hPaintDC = hdc; Callback(j, LL_CMND_DRAW_USEROBJ, (intptr_t)&d); });
+	FreeIfOurs(sent.pszName, d.pszName);
+	FreeIfOurs(sent.pszContents, d.pszContents);
+	FreeIfOurs(sent.pszParameters, d.pszParameters);
+}
+
+/* DrawObject before (its answer: 1 hides the object) or after drawing it */
+int ObjectCallback(Job *j, Canvas &c, const Object &o, int preDraw, const LLRECT &r)
+{
+	static const char *const types[] = { "Text", "Table", "Chart", "Label" };   /* LL_OBJ_TEXT ... */
+	LL_OBJECT sent = { MallocU16(o.name), LL_OBJ_TEXT + (int)(std::find(types, types + 4, o.name) - types), preDraw, 0, r }, obj = sent;
+	int answer = 0;
+	WithDC(c, [&](intptr_t hdc) { obj.hPaintDC = hdc; answer = Callback(j, LL_CMND_OBJECT, (intptr_t)&obj); });
+	FreeIfOurs(sent.pszName, obj.pszName);
+	return answer;
+}
+
+/* A table row, each column in its cell; DrawTableLine and DrawTableField first when the application colours tables */
+void DrawRow(Job *j, PrintState &s, Canvas &c, const Line &line, int number, int y)
+{
+	bool coloring = GetOption(j, LL_OPTION_TABLECOLORING) != LL_COLORING_LL;
+	int x = Margin + 20 * line.depth, right = PageWidth - Margin, cell = (right - x) / (int)line.cells.size();
+	LL_TABLELINE t = { LL_TABLE_LINE_DATA, number, 0, { x, y, right, y + LineHeight } };
+	if (coloring)
+		WithDC(c, [&](intptr_t hdc) { t.hPaintDC = hdc; Callback(j, LL_CMND_TABLELINE, (intptr_t)&t); });
+	for (size_t i = 0; i < line.cells.size(); i++)
+	{
+		LLRECT r = { x + (int)i * cell, y, x + (int)(i + 1) * cell, y + LineHeight };
+		if (coloring)
+		{
+			LL_TABLEFIELD sent = { LL_TABLE_LINE_DATA, number, (int)i, MallocU16(line.cells[i]), 0, r }, f = sent;
+			WithDC(c, [&](intptr_t hdc) { f.hPaintDC = hdc; Callback(j, LL_CMND_TABLEFIELD, (intptr_t)&f); });
+			FreeIfOurs(sent.pszContents, f.pszContents);
+		}
+		DrawCell(j, s, c, line.cells[i], line.userObjects[i], r);
+	}
+}
+
+/* One object of the page, from y down (a label in its cell, DrawProject before and after it);
+   DrawObject before and after it, and a hidden object is not drawn and takes no room */
 void DrawObject(Job *j, PrintState &s, Canvas &c, Page &page, const Object &o, int &y, int &label)
 {
 	int width = PageWidth - 2 * Margin;
-	if (o.name == "Label")
+	LLRECT r = { Margin, y, Margin + width, y + LineHeight * (int)o.lines.size() };
+	bool isLabel = o.name == "Label";
+	LL_PROJECT p = { 1, 0, r };
+	if (isLabel)
 	{
-		/* labels fill their cell of the page; DrawProject before and after each */
 		int per = std::max(1, s.project.labelsPerPage), height = (PageHeight - 2 * Margin) / per, top = Margin + height * label++;
-		LL_PROJECT p = { 1, 0, { Margin, top, Margin + width, top + height } };
+		p.rcPaint = r = { Margin, top, Margin + width, top + height };
 		WithDC(c, [&](intptr_t hdc) { p.hPaintDC = hdc; Callback(j, LL_CMND_PROJECT, (intptr_t)&p); });
-		for (size_t i = 0; i < o.lines[0].cells.size(); i++)
-			DrawText(c, o.lines[0].cells[i], Margin, top + (float)i * LineHeight, width);
-		Transcript(j, page, o.lines[0].text);
+	}
+	if (ObjectCallback(j, c, o, 1, r) == 1)
+		Transcript(j, page, "hidden: " + o.name);
+	else
+	{
+		int row = 0;
+		for (const Line &line : o.lines)
+		{
+			if (isLabel)
+				for (size_t i = 0; i < line.cells.size(); i++)
+					DrawCell(j, s, c, line.cells[i], line.userObjects[i], { r.left, r.top + (int)i * LineHeight, r.right, r.top + (int)(i + 1) * LineHeight });
+			else if (o.name == "Table" && !line.cells.empty())
+				DrawRow(j, s, c, line, row++, y);
+			else
+				DrawCell(j, s, c, line.text, line.userObjects.empty() ? "" : line.userObjects[0], { Margin, y, Margin + width, y + LineHeight });
+			Transcript(j, page, line.text);
+			y += isLabel ? 0 : LineHeight;
+		}
+		ObjectCallback(j, c, o, 0, r);
+	}
+	if (isLabel)
+	{
 		p.bPreDraw = 0;
 		WithDC(c, [&](intptr_t hdc) { p.hPaintDC = hdc; Callback(j, LL_CMND_PROJECT, (intptr_t)&p); });
-		return;
-	}
-	for (const Line &line : o.lines)
-	{
-		if (line.cells.empty() || o.name != "Table")
-			DrawText(c, line.text, Margin, y, width);
-		else
-		{
-			/* a table row: each column in its cell */
-			float x = Margin + 20 * line.depth, cell = (Margin + width - x) / line.cells.size();
-			for (size_t i = 0; i < line.cells.size(); i++)
-				DrawText(c, line.cells[i], x + i * cell, y, cell);
-		}
-		Transcript(j, page, line.text);
-		y += LineHeight;
 	}
 }
+
+/* The stand-in printer is the destination: Export to "PRN" (the default target) */
+bool Printer(const PrintState &s) { return !Preview(s.mode) && (s.exportTarget.empty() || s.exportTarget == "PRN"); }
 
 /* Draws the open page on its bitmap and closes it. */
 void EndPage(Job *j, PrintState &s)
@@ -277,6 +375,8 @@ void EndPage(Job *j, PrintState &s)
 	GdipGetGenericFontFamilySansSerif(&c.family);
 	GdipCreateFont(c.family, 13, 0, UnitPixel, &c.font);
 	GdipCreateSolidFill(0xff000000, &c.brush);
+	if (Printer(s))
+		PrinterCallback(j, LL_CMND_CHANGE_DCPROPERTIES_PAGE, "ChangeDCPropertiesPage", &c);
 	LL_PAGE p = { 1, page.number, 0, { 0, 0, PageWidth, PageHeight } };
 	WithDC(c, [&](intptr_t hdc) { p.hPaintDC = hdc; Callback(j, LL_CMND_PAGE, (intptr_t)&p); });
 	int y = Margin, label = 0;
@@ -304,6 +404,14 @@ void EndPage(Job *j, PrintState &s)
 void BeginPage(Job *j, PrintState &s)
 {
 	EndPage(j, s);
+	/* the document starts: the stand-in printer's DC is made */
+	if (s.pages.empty() && Printer(s))
+	{
+		if (GetOption(j, LL_OPTION_USEHOSTPRINTER))
+			PrinterCallback(j, LL_CMND_HOSTPRINTER, "HostPrinter");
+		PrinterCallback(j, LL_CMND_CHANGE_DCPROPERTIES_CREATE, "ChangeDCPropertiesCreate");
+		PrinterCallback(j, LL_CMND_CHANGE_DCPROPERTIES_DOC, "ChangeDCPropertiesDoc");
+	}
 	Page page;
 	page.number = s.firstPage + (int)s.pages.size();
 	s.pages.push_back(page);
@@ -312,8 +420,9 @@ void BeginPage(Job *j, PrintState &s)
 	if (s.type == LL_PROJECT_LIST)
 	{
 		Object text{ "Text", {} };
-		for (const std::string &value : EvalAll(j, s.text))
-			text.lines.push_back(Line{ value, {}, 0 });
+		std::vector<std::string> values = EvalAll(j, s.text), userObjects = UserObjects(j, s.project.textLines, false);
+		for (size_t i = 0; i < values.size(); i++)
+			text.lines.push_back(Line{ values[i], {}, 0, { userObjects[i] } });
 		s.pages.back().objects.push_back(text);
 	}
 }
@@ -462,7 +571,7 @@ int LlPrint(int hJob)
 	if (!s.pageOpen)
 		BeginPage(j, s);
 	std::vector<std::string> lines = EvalAll(j, s.text);
-	AddLine(s, "Label", Line{ (s.type == LL_PROJECT_CARD ? "card: " : "label: ") + JoinCells(lines), lines, 0 });
+	AddLine(s, "Label", Line{ (s.type == LL_PROJECT_CARD ? "card: " : "label: ") + JoinCells(lines), lines, 0, UserObjects(j, s.project.textLines, false) });
 	s.pages.back().labels++;
 	Log(j, "LlPrint -> 0");
 	return 0;
@@ -496,6 +605,7 @@ int LlPrintFields(int hJob)
 	bool db = Database(s);
 	Line row;
 	row.cells = EvalAll(j, db ? s.tableColumns[s.cursor] : s.columns);
+	row.userObjects = UserObjects(j, db ? s.project.tables[s.cursor].columns : s.project.columns, true);
 	row.depth = db ? Depth(s, s.cursor) : 0;
 	row.text = db ? std::string(2 * row.depth, ' ') + s.project.tables[s.cursor].name + ": " + JoinCells(row.cells) : JoinCells(row.cells);
 	AddLine(s, "Table", row);
@@ -592,6 +702,15 @@ int LlPrintEnd(int hJob, int nPages)
 		if (p.bitmap)
 			GdipDisposeImage(p.bitmap), p.bitmap = nullptr;
 	Log(j, "LlPrintEnd pages=%d output=%s written=%d -> %d", count, Quote(path).c_str(), (int)ok, ok ? 0 : -13);
+	/* the printer's job: its states, unless the application does not supervise print jobs */
+	static std::atomic<int> jobs(0);
+	if (Printer(s) && !GetOption(j, LL_OPTION_NOPRINTJOBSUPERVISION))
+		for (int id = ++jobs, state = LL_PRINTJOB_SPOOLING; state <= LL_PRINTJOB_DONE; state++)
+		{
+			LL_PRINTJOBINFO info = { id, state };
+			Log(j, "Callback PrintJobInfo job=%d state=%d", id, state);
+			Callback(j, LL_CMND_PRINTJOBINFO, (intptr_t)&info);
+		}
 	return ok ? 0 : -13;
 }
 
