@@ -2,6 +2,7 @@
  * Stand-in for the real engine's preview storage (not the real engine): writes and reads the preview
  * file described in storage.h. Page images go through libgdiplus (PNG via a temp file).
  */
+#include "engine.h"
 #include "storage.h"
 
 #include <cstdint>
@@ -28,58 +29,11 @@ const std::string Magic = "LL12PREVIEW\n";
 struct Storage
 {
 	std::vector<std::string> png;
-	std::vector<std::u16string> text;
+	std::vector<std::string> text;
 	void *bitmap = nullptr;		// the page image last handed out
 };
 std::map<int, Storage> g_storages;
 int g_nextStorage = 1;
-
-void StartGdiplus()
-{
-	static bool started = false;
-	if (started)
-		return;
-	uintptr_t token;
-	GdipStartupInput input = { 1, nullptr, 0, 0 };
-	void *output[2];
-	started = GdiplusStartup(&token, &input, output) == 0;
-}
-
-std::string Utf8(const char16_t *s)
-{
-	std::string r;
-	for (; *s; s++)
-	{
-		uint32_t c = *s;
-		if (c >= 0xd800 && c < 0xdc00 && s[1] >= 0xdc00 && s[1] < 0xe000)
-			c = 0x10000 + ((c - 0xd800) << 10) + (*++s - 0xdc00);
-		int n = c < 0x80 ? 0 : c < 0x800 ? 1 : c < 0x10000 ? 2 : 3;
-		r += char(n ? ((0xf0 << (3 - n)) & 0xff) | (c >> (6 * n)) : c);
-		while (n--)
-			r += char(0x80 | ((c >> (6 * n)) & 0x3f));
-	}
-	return r;
-}
-
-std::u16string Utf16(const std::string &s)
-{
-	std::u16string r;
-	for (size_t i = 0; i < s.size();)
-	{
-		unsigned char b = s[i++];
-		int n = b >= 0xf0 ? 3 : b >= 0xe0 ? 2 : b >= 0xc0 ? 1 : 0;
-		uint32_t c = n ? b & (0x3f >> n) : b;
-		while (n-- && i < s.size())
-			c = c << 6 | (s[i++] & 0x3f);
-		if (c >= 0x10000)
-		{
-			r += char16_t(0xd800 + ((c - 0x10000) >> 10));
-			c = 0xdc00 + (c & 0x3ff);
-		}
-		r += char16_t(c);
-	}
-	return r;
-}
 
 bool ReadFile(const std::string &path, std::string &data)
 {
@@ -157,6 +111,17 @@ Storage *Find(int hStg)
 
 } // namespace
 
+void StartGdiplus()
+{
+	static bool started = false;
+	if (started)
+		return;
+	uintptr_t token;
+	GdipStartupInput input = { 1, nullptr, 0, 0 };
+	void *output[2];
+	started = GdiplusStartup(&token, &input, output) == 0;
+}
+
 bool StgWritePreview(const std::string &path, const std::vector<StgPage> &pages)
 {
 	StartGdiplus();
@@ -165,7 +130,7 @@ bool StgWritePreview(const std::string &path, const std::vector<StgPage> &pages)
 	for (const StgPage &page : pages)
 	{
 		std::string tmp = TempFile(), png;
-		bool ok = !tmp.empty() && GdipSaveImageToFile(page.gpBitmap, Utf16(tmp).c_str(), &PngEncoder, nullptr) == 0
+		bool ok = !tmp.empty() && GdipSaveImageToFile(page.gpBitmap, U16(tmp).c_str(), &PngEncoder, nullptr) == 0
 			&& ReadFile(tmp, png);
 		if (!tmp.empty())
 			unlink(tmp.c_str());
@@ -184,7 +149,7 @@ extern "C" {
 int LlStgsysStorageOpen(const char16_t *pszFile, int)
 {
 	std::string data, png, text;
-	if (!pszFile || !ReadFile(Utf8(pszFile), data))
+	if (!pszFile || !ReadFile(U8(pszFile), data))
 		return -1002;
 	if (data.compare(0, Magic.size(), Magic) != 0)
 		return -1000;
@@ -198,7 +163,7 @@ int LlStgsysStorageOpen(const char16_t *pszFile, int)
 		if (!GetBytes(data, pos, png) || !GetBytes(data, pos, text))
 			return -1009;
 		stg.png.push_back(png);
-		stg.text.push_back(Utf16(text));
+		stg.text.push_back(text);
 	}
 	g_storages[g_nextStorage] = stg;
 	return g_nextStorage++;
@@ -228,7 +193,7 @@ int LlStgsysGetPageBitmap(int hStg, int nPage, void **phBitmap)
 	StartGdiplus();
 	std::string tmp = TempFile();
 	bool ok = !tmp.empty() && WriteFile(tmp, stg->png[nPage])
-		&& GdipCreateBitmapFromFile(Utf16(tmp).c_str(), &stg->bitmap) == 0;
+		&& GdipCreateBitmapFromFile(U16(tmp).c_str(), &stg->bitmap) == 0;
 	if (!tmp.empty())
 		unlink(tmp.c_str());
 	if (!ok)
@@ -244,10 +209,7 @@ int LlStgsysGetPageText(int hStg, int nPage, char16_t *buf, int size)
 		return -1005;
 	if (nPage < 0 || nPage >= (int)stg->text.size())
 		return -1006;
-	const std::u16string &text = stg->text[nPage];
-	if (buf && size > 0)
-		buf[text.copy(buf, size - 1)] = 0;
-	return (int)text.size();
+	return CopyOut(stg->text[nPage], buf, size);
 }
 
 }

@@ -18,6 +18,9 @@ struct StgPage
 	std::string text;	// the page's text, UTF-8
 };
 
+// Starts libgdiplus once, for the storage and the print part
+void StartGdiplus();
+
 // Writes the preview file (path in UTF-8): false when a page cannot be encoded or the file written.
 bool StgWritePreview(const std::string &path, const std::vector<StgPage> &pages);
 
