@@ -17,30 +17,11 @@ namespace ListLabel12.Tests
 	/// Designing reports (jobs 3, 5, 11 and 14): the designer stand-in's session, read back from the
 	/// project file it writes and from the engine's debug log.
 	/// </summary>
-	public class DesignTests : IDisposable
+	public class DesignTests : TempFolderTests
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "lldesign-" + Guid.NewGuid().ToString("N"));
-		readonly string m_Log;
-
-		public DesignTests()
-		{
-			Directory.CreateDirectory(m_Dir);
-			m_Log = Path.Combine(m_Dir, "engine.log");
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(m_Dir, true);
-		}
-
 		string TempFile(string name)
 		{
 			return Path.Combine(m_Dir, name);
-		}
-
-		string[] LogLines(string prefix)
-		{
-			return File.ReadAllLines(m_Log).Where(l => l.StartsWith(prefix)).ToArray();
 		}
 
 		static DataSet CustomersAndOrders()

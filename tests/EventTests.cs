@@ -12,27 +12,8 @@ namespace ListLabel12.Tests
 	/// Job 10's print-time events and job 11's viewer events: what the handlers draw is read from the
 	/// preview pages' pixels, the rest from the handlers' arguments and the debug log.
 	/// </summary>
-	public class EventTests : IDisposable
+	public class EventTests : TempFolderTests
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ll12events-" + Guid.NewGuid().ToString("N"));
-
-		public EventTests()
-		{
-			Directory.CreateDirectory(m_Dir);
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(m_Dir, true);
-		}
-
-		string Project(string name, string text)
-		{
-			string file = Path.Combine(m_Dir, name);
-			File.WriteAllText(file, text);
-			return file;
-		}
-
 		/// <summary>The fields Item and Qty of count records a print.</summary>
 		static void Rows(ListLabel ll, int count)
 		{

@@ -12,27 +12,8 @@ namespace ListLabel12.Tests
 	/// Formulas (jobs 7, 8 and 9, and the formula events of job 10): EvaluateExpression, designer
 	/// functions and designer objects, the row filter and expression errors of a printed project.
 	/// </summary>
-	public class FormulaTests : IDisposable
+	public class FormulaTests : TempFolderTests
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "llformula-" + Guid.NewGuid().ToString("N"));
-		readonly string m_Log;
-
-		public FormulaTests()
-		{
-			Directory.CreateDirectory(m_Dir);
-			m_Log = Path.Combine(m_Dir, "engine.log");
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(m_Dir, true);
-		}
-
-		string[] LogLines(string prefix)
-		{
-			return File.ReadAllLines(m_Log).Where(l => l.StartsWith(prefix)).ToArray();
-		}
-
 		/// <summary>ADD2(Double, Double) -> Double; refuses a negative first argument.</summary>
 		static DesignerFunction Add2()
 		{

@@ -18,27 +18,8 @@ namespace ListLabel12.Tests
 	/// properties and from the engine's debug log ("LlDefineVariableExt name="N" contents="3.5"
 	/// type=Numeric", "LlJobOpen language=German job=2", ...).
 	/// </summary>
-	public class JobTests : IDisposable
+	public class JobTests : TempFolderTests
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "lljob-" + Guid.NewGuid().ToString("N"));
-		readonly string m_Log;
-
-		public JobTests()
-		{
-			Directory.CreateDirectory(m_Dir);
-			m_Log = Path.Combine(m_Dir, "engine.log");
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(m_Dir, true);
-		}
-
-		string[] Lines(string prefix)
-		{
-			return File.ReadAllLines(m_Log).Where(l => l.StartsWith(prefix)).ToArray();
-		}
-
 		/// <summary>
 		/// The properties with a DefaultValue; Language and Debug are set by the constructor, DataSource is no option.
 		/// </summary>
@@ -78,7 +59,7 @@ namespace ListLabel12.Tests
 		{
 			ListLabel ll = new ListLabel(LlLanguage.English, true, m_Log);
 			Assert.NotEqual(-1, ll.Core.Handle);
-			Assert.Single(Lines("LlJobOpen language=English"), l => l.EndsWith("job=" + ll.Core.Handle));
+			Assert.Single(LogLines("LlJobOpen language=English"), l => l.EndsWith("job=" + ll.Core.Handle));
 			// Init sets CompressStorage = true although its DefaultValue says false.
 			AssertValues(ll, OptionProperties().Where(p => p.Name != "CompressStorage")
 				.ToDictionary(p => p, p => p.GetCustomAttribute<DefaultValueAttribute>().Value));
@@ -101,7 +82,7 @@ namespace ListLabel12.Tests
 				foreach (var pair in set)
 					pair.Key.SetValue(ll, pair.Value);
 				ll.Language = LlLanguage.German;
-				Assert.Equal("LlJobOpen language=German job=" + ll.Core.Handle, Lines("LlJobOpen").Last());
+				Assert.Equal("LlJobOpen language=German job=" + ll.Core.Handle, LogLines("LlJobOpen").Last());
 				AssertValues(ll, set);
 			}
 		}
@@ -112,7 +93,7 @@ namespace ListLabel12.Tests
 			using (ListLabel ll = new ListLabel(new CultureInfo("de-DE"), true, m_Log))
 			{
 				ll.MaxRTFVersion = 0x200;
-				Assert.All(Lines("LlJobOpen"), l => Assert.StartsWith("LlJobOpenLCID lcid=1031 language=German", l));
+				Assert.All(LogLines("LlJobOpen"), l => Assert.StartsWith("LlJobOpenLCID lcid=1031 language=German", l));
 			}
 		}
 
@@ -145,8 +126,8 @@ namespace ListLabel12.Tests
 			{
 				AppDomain.Unload(domain);
 			}
-			Assert.NotEmpty(Lines("LlJobOpen language=German"));
-			Assert.Empty(Lines("LlJobOpen language=English"));
+			Assert.NotEmpty(LogLines("LlJobOpen language=German"));
+			Assert.Empty(LogLines("LlJobOpen language=English"));
 		}
 
 		[Fact]
@@ -171,14 +152,14 @@ namespace ListLabel12.Tests
 				};
 				ll.Design(LlProject.List, Path.Combine(m_Dir, "report.lst"));
 
-				Assert.Contains("LlDefineVariableExt name=\"Company\" contents=\"Acme\" type=Text", Lines("LlDefine"));
-				Assert.Single(Lines("LlDefineVariableExtHandle name=\"Logo\" handle=0x"), l => l.EndsWith(" type=Drawing"));
-				Assert.Contains("LlDefineVariableExt name=\"Stamp\" contents=\"contents=1\" type=Drawing_UserObject_Dialog", Lines("LlDefine"));
-				Assert.Contains("LlDefineVariableExt name=\"Sig\" contents=\"\" type=Drawing_UserObject", Lines("LlDefine"));
-				Assert.Contains("LlDefineFieldExt name=\"Qty\" contents=\"12\" type=Numeric", Lines("LlDefine"));
-				Assert.Contains("LlDefineFieldExt name=\"Customers.Name\" contents=\"Alice\" type=Text", Lines("LlDefine"));
-				Assert.Contains("LlDefineFieldExt name=\"Total\" contents=\"0\" type=Numeric", Lines("LlDefine"));
-				Assert.Contains("LlDefineChartFieldExt name=\"Share\" contents=\"0.25\" type=Numeric", Lines("LlDefine"));
+				Assert.Contains("LlDefineVariableExt name=\"Company\" contents=\"Acme\" type=Text", LogLines("LlDefine"));
+				Assert.Single(LogLines("LlDefineVariableExtHandle name=\"Logo\" handle=0x"), l => l.EndsWith(" type=Drawing"));
+				Assert.Contains("LlDefineVariableExt name=\"Stamp\" contents=\"contents=1\" type=Drawing_UserObject_Dialog", LogLines("LlDefine"));
+				Assert.Contains("LlDefineVariableExt name=\"Sig\" contents=\"\" type=Drawing_UserObject", LogLines("LlDefine"));
+				Assert.Contains("LlDefineFieldExt name=\"Qty\" contents=\"12\" type=Numeric", LogLines("LlDefine"));
+				Assert.Contains("LlDefineFieldExt name=\"Customers.Name\" contents=\"Alice\" type=Text", LogLines("LlDefine"));
+				Assert.Contains("LlDefineFieldExt name=\"Total\" contents=\"0\" type=Numeric", LogLines("LlDefine"));
+				Assert.Contains("LlDefineChartFieldExt name=\"Share\" contents=\"0.25\" type=Numeric", LogLines("LlDefine"));
 
 				Assert.Equal(new[] { "Company", "Logo", "Stamp", "Sig" }, ll.Variables.Cast<Variable>().Select(v => v.Name));
 				Assert.All(ll.Variables.Cast<Variable>(), v => Assert.True(v.IsUsed()));
@@ -216,7 +197,7 @@ namespace ListLabel12.Tests
 				"LlDefineVariableExt name=\"Bool\" contents=\"True\" type=Boolean",
 				"LlDefineVariableExt name=\"Null\" contents=\"\" type=Text",
 				"LlDefineVariableExt name=\"DBNull\" contents=\"\" type=Text",
-				"LlDefineVariableExt name=\"Other\" contents=\"http://x.org/\" type=Text" }, Lines("LlDefineVariableExt"));
+				"LlDefineVariableExt name=\"Other\" contents=\"http://x.org/\" type=Text" }, LogLines("LlDefineVariableExt"));
 		}
 
 		[Fact]
@@ -235,7 +216,7 @@ namespace ListLabel12.Tests
 			}
 			Assert.Equal(new[] { "Customers.ID", "Customers.FullName", "Buyer.ID", "Buyer.Name", "Buyer.Note",
 				"Orders.CustomerID@Customers.ID:ID", "Orders.CustomerID@Customers.ID:FullName" },
-				Lines("LlDefine").Select(l => l.Split('"')[1]));
+				LogLines("LlDefine").Select(l => l.Split('"')[1]));
 		}
 	}
 }

@@ -5,25 +5,13 @@ using System.Windows.Forms;
 using evrilix.ListLabel12;
 using Xunit;
 
-namespace evrilix.ListLabel12.Tests
+namespace ListLabel12.Tests
 {
 	/// <summary>
 	/// Job 12: printing to the preview in the application's own window, and the preview storage's errors.
 	/// </summary>
-	public class PreviewTests : IDisposable
+	public class PreviewTests : TempFolderTests
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ll12preview-" + Guid.NewGuid().ToString("N"));
-
-		public PreviewTests()
-		{
-			Directory.CreateDirectory(m_Dir);
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(m_Dir, true);
-		}
-
 		[Fact]
 		public void PreviewFileRefusesFilesThatAreNoPreview()
 		{

@@ -13,27 +13,14 @@ namespace ListLabel12.Tests
 	/// Jobs 4, 6 and 16: printing lists, labels and cards, bound to data, and the print errors; each
 	/// result is read from the transcript or the debug log.
 	/// </summary>
-	public class PrintTests : IDisposable
+	public class PrintTests : TempFolderTests
 	{
-		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ll12print-" + Guid.NewGuid().ToString("N"));
-
-		public PrintTests()
-		{
-			Directory.CreateDirectory(m_Dir);
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			HttpContext.Current = null;
-			Directory.Delete(m_Dir, true);
+			base.Dispose();
 		}
 
-		string Project(string name, string text)
-		{
-			string file = Path.Combine(m_Dir, name);
-			File.WriteAllText(file, text);
-			return file;
-		}
 
 		string Export(ListLabel ll, string name)
 		{
