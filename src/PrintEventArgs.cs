@@ -168,13 +168,13 @@ namespace evrilix.ListLabel12
 	}
 
 	/// <summary>
-	/// The printer's device context, as a Graphics, when it is created.
+	/// The printer and its device context, as a Graphics: the base of the ChangeDCProperties events.
 	/// </summary>
-	public class ChangeDCPropertiesCreateEventArgs : LlGraphicsEventArgs
+	public abstract class LlPrinterEventArgs : LlGraphicsEventArgs
 	{
 		private LlPrinter _CallbackData;
 
-		public ChangeDCPropertiesCreateEventArgs(LlPrinter callbackData) : base(callbackData.hDC)
+		protected LlPrinterEventArgs(LlPrinter callbackData) : base(callbackData.hDC)
 		{
 			_CallbackData = callbackData;
 		}
@@ -184,35 +184,27 @@ namespace evrilix.ListLabel12
 	}
 
 	/// <summary>
-	/// The printer's device context, as a Graphics, at the document's start.
+	/// The printer's device context when it is created.
 	/// </summary>
-	public class ChangeDCPropertiesDocEventArgs : LlGraphicsEventArgs
+	public class ChangeDCPropertiesCreateEventArgs : LlPrinterEventArgs
 	{
-		private LlPrinter _CallbackData;
-
-		public ChangeDCPropertiesDocEventArgs(LlPrinter callbackData) : base(callbackData.hDC)
-		{
-			_CallbackData = callbackData;
-		}
-
-		public string PrinterName { get{return _CallbackData.pszPrinter;} }
-		public LlPrinter CallbackData { get{return _CallbackData;} }
+		public ChangeDCPropertiesCreateEventArgs(LlPrinter callbackData) : base(callbackData) { }
 	}
 
 	/// <summary>
-	/// The printer's device context, as a Graphics, at each page.
+	/// The printer's device context at the document's start.
 	/// </summary>
-	public class ChangeDCPropertiesPageEventArgs : LlGraphicsEventArgs
+	public class ChangeDCPropertiesDocEventArgs : LlPrinterEventArgs
 	{
-		private LlPrinter _CallbackData;
+		public ChangeDCPropertiesDocEventArgs(LlPrinter callbackData) : base(callbackData) { }
+	}
 
-		public ChangeDCPropertiesPageEventArgs(LlPrinter callbackData) : base(callbackData.hDC)
-		{
-			_CallbackData = callbackData;
-		}
-
-		public string PrinterName { get{return _CallbackData.pszPrinter;} }
-		public LlPrinter CallbackData { get{return _CallbackData;} }
+	/// <summary>
+	/// The printer's device context at each page.
+	/// </summary>
+	public class ChangeDCPropertiesPageEventArgs : LlPrinterEventArgs
+	{
+		public ChangeDCPropertiesPageEventArgs(LlPrinter callbackData) : base(callbackData) { }
 	}
 
 	public class PrintJobInfoEventArgs : System.EventArgs
