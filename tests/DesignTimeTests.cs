@@ -142,9 +142,10 @@ namespace ListLabel12.Tests
 				Assert.Equal("Amount", parameter.Description);
 				Assert.Equal("Double, Amount", converter.ConvertToString(parameter));
 
-				// The toolbox bitmap the attribute names.
+				// The toolbox bitmap the attribute names, and the one a toolbox looks up for the type.
 				ToolboxBitmapAttribute bitmap = (ToolboxBitmapAttribute)TypeDescriptor.GetAttributes(typeof(ListLabel))[typeof(ToolboxBitmapAttribute)];
 				Assert.Equal(new Size(16, 16), bitmap.GetImage(typeof(ListLabel)).Size);
+				Assert.Equal(new Size(16, 16), new ToolboxBitmapAttribute(typeof(ListLabel)).GetImage(typeof(ListLabel)).Size);
 			}
 			finally
 			{
