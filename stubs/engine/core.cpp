@@ -238,6 +238,12 @@ llchar *MallocU16(const std::string &s)
 	return p;
 }
 
+void FreeIfOurs(llchar *sent, llchar *now)
+{
+	if (now == sent)
+		free(sent);
+}
+
 std::string Quote(const std::string &s)
 {
 	std::string out = "\"";

@@ -284,10 +284,8 @@ int LlDefineLayout(int hJob, intptr_t hWnd, const llchar *pszTitle, int nType, c
 			Log(j, "Callback EditUserObject name=%s parameters=%s -> parameters=%s", Quote(d.name).c_str(),
 				Quote(kept->second).c_str(), Quote(parameters).c_str());
 			kept->second = parameters;
-			if (edit.pszName == sent.pszName)
-				free(sent.pszName);
-			if (edit.pszParameters == sent.pszParameters)
-				free(sent.pszParameters);
+			FreeIfOurs(sent.pszName, edit.pszName);
+			FreeIfOurs(sent.pszParameters, edit.pszParameters);
 		}
 
 	/* every expression is checked; designer-function calls ask CheckSyntax while parsing */

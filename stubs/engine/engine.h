@@ -22,6 +22,9 @@ std::u16string U16(const std::string &s);
 int CopyOut(const std::string &s, llchar *buf, int size);
 /* A malloc'ed UTF-16 copy, for callback structures (freed with free()). */
 llchar *MallocU16(const std::string &s);
+/* After a callback: frees the string the engine sent unless the wrapper replaced it (under Mono the
+   replacement, written by StructureToPtr(..., true), points into managed memory and is not ours) */
+void FreeIfOurs(llchar *sent, llchar *now);
 /* For the log: "text" with \" \\ \n \r \t \xNN escaped; Quote(NULL) gives null. */
 std::string Quote(const std::string &s);
 std::string Quote(const llchar *s);
@@ -113,6 +116,7 @@ Value MakeBool(bool b);
 Value MakeDate(double oleDate);
 Value EmptyValue(Value::Kind kind);                         /* "", 0, false, date 0 */
 Value DefinitionValue(const Definition &d);                 /* by the field type; drawings etc. as text */
+const char *KindName(Value::Kind kind);                     /* Text, Number, Bool, Date */
 std::string ValueText(const Value &v);                      /* 3.5, True, 2024-01-31[ 12:00:00] */
 double ParseNumber(const std::string &s);                   /* invariant; 0 when it is no number */
 

@@ -43,13 +43,13 @@ struct Expr
 	int scope = 0;
 };
 
-namespace {
-
 const char *KindName(Value::Kind k)
 {
 	static const char *const names[] = { "Text", "Number", "Bool", "Date" };
 	return names[k];
 }
+
+namespace {
 
 Value::Kind KindOfFieldType(int type)
 {
@@ -413,8 +413,7 @@ bool EvalExternal(Job *j, const std::string &contents, Value &r, std::string &er
 	/* a wrapper that writes the structure back (StructureToPtr(..., true)) frees our string, and
 	   under Mono the strings it writes point into managed memory: read them now, never free them */
 	std::string result = U8(s.pszResult), message = U8(s.pszError);
-	if (s.pszContents == given)
-		free(given);
+	FreeIfOurs(given, s.pszContents);
 	if (!message.empty())
 	{
 		Log(j, "Callback Evaluate contents=%s -> error=%s", Quote(contents).c_str(), Quote(message).c_str());

@@ -178,12 +178,6 @@ Value FromVariant(const VARIANT &v, int fieldType)
 	}
 }
 
-const char *KindName(Value::Kind k)
-{
-	static const char *const names[] = { "Text", "Number", "Bool", "Date" };
-	return names[k];
-}
-
 std::string ValueLog(const Value &v)
 {
 	return std::string(KindName(v.kind)) + " " + (v.kind == Value::Text ? Quote(v.text) : ValueText(v));
