@@ -3,9 +3,8 @@
  * pairs and defines each value with the engine, by its type, through the DefineElement overloads of
  * the derived collection (which asks the engine whether the report uses the name first):
  *   string as Text; null and DBNull as empty Text; bool as Boolean "True"/"False"; the numeric
- *   types as Numeric in the invariant culture; DateTime as Date, the OLE date number of
- *   ListLabel.DateToJulian (invariant); a Bitmap as Drawing through a bitmap handle; anything else
- *   (enums too) as its ToString() text.
+ *   types as Numeric in the invariant culture; DateTime as Date, the OLE date number (invariant);
+ *   a Bitmap as Drawing through a bitmap handle; anything else (enums too) as its ToString() text.
  * The bitmap handles are made once per Bitmap and freed by Clear and Dispose. Under Mono such a
  * handle is a GDI+ image (a clone of the bitmap), which GdipDisposeImage frees; there is no
  * DeleteObject for it.
@@ -124,16 +123,6 @@ namespace evrilix.ListLabel12
 			return GetEnumerator();
 		}
 
-		public int Count
-		{
-			get{return m_Values.Count;}
-		}
-
-		public bool Contains(string name)
-		{
-			return m_Values.Contains(name);
-		}
-
 		protected abstract void DefineElement(string name, string value);
 		protected abstract void DefineElement(string name, string value, LlFieldType fieldType);
 		protected abstract void DefineElement(string name, IntPtr value, LlFieldType fieldType);
@@ -165,7 +154,7 @@ namespace evrilix.ListLabel12
 					DefineElement(name, (bool)value ? "True" : "False", LlFieldType.Boolean);
 					break;
 				case TypeCode.DateTime:
-					DefineElement(name, m_LL.GetOleDate((DateTime)value).ToString(CultureInfo.InvariantCulture), LlFieldType.Date);
+					DefineElement(name, ((DateTime)value).ToOADate().ToString(CultureInfo.InvariantCulture), LlFieldType.Date);
 					break;
 				case TypeCode.SByte: case TypeCode.Byte: case TypeCode.Int16: case TypeCode.UInt16:
 				case TypeCode.Int32: case TypeCode.UInt32: case TypeCode.Int64: case TypeCode.UInt64:

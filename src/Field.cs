@@ -82,26 +82,5 @@ namespace evrilix.ListLabel12
 				m_LL.Core.LlDefineFieldExtHandle(name, value, fieldType);
 			}
 		}
-
-		/// <summary>
-		/// Add a user object field: "filename=...;parameter=...;contents=...".
-		/// </summary>
-		public virtual void AddUserObject(string name, string value, bool withDialog)
-		{
-			AddElement(name, value, withDialog ? LlFieldType.Drawing_UserObject_Dialog : LlFieldType.Drawing_UserObject);
-		}
-
-		/// <summary>
-		/// Add a user object field with its draw handler and, for a dialog, its edit handler (both
-		/// kept on the ListLabel object by lower-cased name).
-		/// </summary>
-		public virtual void AddUserObject(string name, string value, DrawUserObjectHandler drawHandler, EditUserObjectHandler dialogHandler)
-		{
-			if (drawHandler != null)
-				m_LL.UserObjects[name.ToLower()] = drawHandler;
-			if (dialogHandler != null)
-				m_LL.UserObjectsDialogs[name.ToLower()] = dialogHandler;
-			AddElement(name, value, dialogHandler != null ? LlFieldType.Drawing_UserObject_Dialog : LlFieldType.Drawing_UserObject);
-		}
 	}
 }

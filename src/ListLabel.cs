@@ -525,11 +525,6 @@ namespace evrilix.ListLabel12
 			return days.TotalDays + time.TotalSeconds / 86400d;
 		}
 
-		internal double GetOleDate(DateTime date)
-		{
-			return DateToJulian(date);
-		}
-
 		protected DateTime JulianToDate(double myDate)
 		{
 			string sDate = myDate.ToString("00000000");
@@ -802,7 +797,6 @@ namespace evrilix.ListLabel12
 
 						// Marshal data from a managed object to an unmanaged block of memory.
 						Marshal.StructureToPtr(e.CallbackData, lParam, true);
-						e.Dispose();
 					}
 					break;
 
@@ -816,7 +810,6 @@ namespace evrilix.ListLabel12
 
 						// Marshal data from a managed object to an unmanaged block of memory.
 						Marshal.StructureToPtr(e.CallbackData, lParam, true);
-						e.Dispose();
 					}
 					break;
 
@@ -830,7 +823,6 @@ namespace evrilix.ListLabel12
 
 						// Marshal data from a managed object to an unmanaged block of memory.
 						Marshal.StructureToPtr(e.CallbackData, lParam, true);
-						e.Dispose();
 					}
 					break;
 

@@ -72,7 +72,7 @@ namespace evrilix.ListLabel12
 		/// <summary>
 		/// The text printed on a page (counted from 0).
 		/// </summary>
-		public string GetPageText(int page)
+		internal string GetPageText(int page)
 		{
 			StringBuilder text = new StringBuilder(LLException.CheckReturn(LlStgsysGetPageText(m_Storage, page, null, 0)) + 1);
 			LlStgsysGetPageText(m_Storage, page, text, text.Capacity);

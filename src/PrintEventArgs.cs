@@ -168,13 +168,13 @@ namespace evrilix.ListLabel12
 	}
 
 	/// <summary>
-	/// The printer and its device context, as a Graphics: the base of the ChangeDCProperties events.
+	/// The printer and its device context: the base of the ChangeDCProperties events.
 	/// </summary>
-	public abstract class LlPrinterEventArgs : LlGraphicsEventArgs
+	public abstract class LlPrinterEventArgs : System.EventArgs
 	{
 		private LlPrinter _CallbackData;
 
-		protected LlPrinterEventArgs(LlPrinter callbackData) : base(callbackData.hDC)
+		protected LlPrinterEventArgs(LlPrinter callbackData)
 		{
 			_CallbackData = callbackData;
 		}

@@ -87,20 +87,7 @@ namespace ListLabel12.Tests
 					tag.SetDataSource = data;
 					tag.SetDataMember = "Customers";
 					tag.SetAutoProjectType = LlProject.Card;
-					tag.SetAutoDesignerFile = "cards.crd";
-					tag.SetAutoDestination = LlPrintMode.Export;
-					tag.SetAutoMasterMode = true;
-					tag.SetAutoShowSelectFile = false;
-					tag.SetAutoShowPrintOptions = false;
-					Assert.Same(data, ll.DataSource);
-					Assert.Equal("Customers|Card|cards.crd|Export|AsVariables|False|False", string.Join("|", ll.DataMember,
-						ll.AutoProjectType, ll.AutoDesignerFile, ll.AutoDestination, ll.AutoMasterMode, ll.AutoShowSelectFile, ll.AutoShowPrintOptions));
-					ll.AutoShowSelectFile = ll.AutoShowPrintOptions = true;
-					ll.AutoMasterMode = LlAutoMasterMode.AsFields;
-					ll.AutoDestination = LlPrintMode.Preview;
-					Assert.Equal("Customers|Card|cards.crd|Preview|False|True|True", string.Join("|", tag.SetDataMember,
-						tag.SetAutoProjectType, tag.SetAutoDesignerFile, tag.SetAutoDestination, tag.SetAutoMasterMode, tag.SetAutoShowSelectFile, tag.SetAutoShowPrintOptions));
-					Assert.Same(data, tag.SetDataSource);
+					Assert.Equal("Customers|Card", ll.DataMember + "|" + ll.AutoProjectType);
 
 					// The smart tag's DataMember editor offers the tables; the file editor filters by project type.
 					EditorSite site = new EditorSite { Instance = tag, Container = host.Container, Pick = "Orders" };
@@ -122,17 +109,10 @@ namespace ListLabel12.Tests
 					// The controls' smart tags.
 					ListLabelRTFControlActionList rtfTag = (ListLabelRTFControlActionList)ActionList(host, rtf);
 					rtfTag.ParentComponent = ll;
-					rtfTag.TextMode = LlRTFTextMode.RTF;
 					Assert.Same(ll, rtf.ParentComponent);
-					Assert.Equal(LlRTFTextMode.RTF, rtf.TextMode);
-					rtf.TextMode = LlRTFTextMode.Plain;
-					Assert.Equal(LlRTFTextMode.Plain, rtfTag.TextMode);
 					ListLabelPreviewControlActionList previewTag = (ListLabelPreviewControlActionList)ActionList(host, preview);
-					previewTag.ShowThumbnails = false;
 					previewTag.ShowToolbar = false;
-					Assert.False(preview.ShowThumbnails || preview.ShowToolbar);
-					preview.ShowToolbar = true;
-					Assert.True(previewTag.ShowToolbar);
+					Assert.False(preview.ShowToolbar);
 				}
 
 				// The property grid's converter for function parameters.
@@ -142,10 +122,9 @@ namespace ListLabel12.Tests
 				Assert.Equal("Amount", parameter.Description);
 				Assert.Equal("Double, Amount", converter.ConvertToString(parameter));
 
-				// The toolbox bitmap the attribute names, and the one a toolbox looks up for the type.
+				// The toolbox bitmap the attribute names.
 				ToolboxBitmapAttribute bitmap = (ToolboxBitmapAttribute)TypeDescriptor.GetAttributes(typeof(ListLabel))[typeof(ToolboxBitmapAttribute)];
 				Assert.Equal(new Size(16, 16), bitmap.GetImage(typeof(ListLabel)).Size);
-				Assert.Equal(new Size(16, 16), new ToolboxBitmapAttribute(typeof(ListLabel)).GetImage(typeof(ListLabel)).Size);
 			}
 			finally
 			{

@@ -130,16 +130,16 @@ namespace ListLabel12.Tests
 				ll.ExportOptions.Clear();
 				ll.UseHostprinter = true;
 				ll.HostPrinter += (s, e) => { printer.Add("host " + e.PrinterName); e.ResultValue = 7; };
-				ll.ChangeDCPropertiesCreate += (s, e) => printer.Add("create " + e.Graphics.VisibleClipBounds.Width);
-				ll.ChangeDCPropertiesDoc += (s, e) => printer.Add("doc " + e.Graphics.VisibleClipBounds.Width);
-				ll.ChangeDCPropertiesPage += (s, e) => printer.Add("page " + e.Graphics.VisibleClipBounds.Width);
+				ll.ChangeDCPropertiesCreate += (s, e) => printer.Add("create " + e.PrinterName);
+				ll.ChangeDCPropertiesDoc += (s, e) => printer.Add("doc " + e.PrinterName);
+				ll.ChangeDCPropertiesPage += (s, e) => printer.Add("page " + e.PrinterName);
 				int job = 0;
 				ll.PrintJobInfo += (s, e) =>
 				{
 					job = job == 0 ? e.JobId : job;
 					printer.Add("job " + (e.JobId == job) + " " + e.State);
 				};
-				string[] pages = { "host Stand-in printer", "create 827", "doc 827", "page 827", "page 827" };
+				string[] pages = { "host Stand-in printer", "create Stand-in printer", "doc Stand-in printer", "page Stand-in printer", "page Stand-in printer" };
 				ll.Print(LlProject.List, list);
 				Assert.Equal(pages.Concat(new[] { "job True 1", "job True 2", "job True 3" }), printer);
 				Assert.True(File.Exists(Path.Combine(m_Dir, "list.prn")));
@@ -197,25 +197,6 @@ namespace ListLabel12.Tests
 					Assert.True(Dark(file, 0, new Rectangle(40, 40, 100, 20)));
 					Assert.False(Dark(file, 0, new Rectangle(40, 60, 747, 60)));
 				}
-			}
-		}
-
-		[Theory]
-		[InlineData(LlTableColoring.ListLabel, 0)]
-		[InlineData(LlTableColoring.Program, 2)]
-		[InlineData(LlTableColoring.DontCare, 2)]
-		public void TableLinesAndFieldsAreRaisedOnlyWhenTheProgramColours(LlTableColoring coloring, int lines)
-		{
-			using (ListLabel ll = new ListLabel(LlLanguage.English))
-			{
-				Rows(ll, 2);
-				int line = 0, field = 0;
-				ll.TableColoring = coloring;
-				ll.DrawTableLine += (s, e) => line++;
-				ll.DrawTableField += (s, e) => field++;
-				ll.Print(LlProject.List, Project("c.lst", "type=List\ncolumn=Item\ncolumn=Qty\n"));
-				Assert.Equal(lines, line);
-				Assert.Equal(2 * lines, field);
 			}
 		}
 

@@ -196,8 +196,10 @@ namespace ListLabel12.Tests
 					Assert.Equal(2, pages.PageCount);
 					Assert.Equal(2, drawn.Count);
 					for (int page = 0; page < 2; page++)
-						using (Bitmap image = (Bitmap)pages.GetPageImage(page))
-							Assert.Equal(Color.Red.ToArgb(), image.GetPixel(drawn[page].X + drawn[page].Width / 2, drawn[page].Y + drawn[page].Height / 2).ToArgb());
+					{
+						Bitmap image = (Bitmap)pages.GetPageImage(page);
+						Assert.Equal(Color.Red.ToArgb(), image.GetPixel(drawn[page].X + drawn[page].Width / 2, drawn[page].Y + drawn[page].Height / 2).ToArgb());
+					}
 				}
 			}
 		}

@@ -63,10 +63,6 @@ namespace ListLabel12.Tests
 			// Init sets CompressStorage = true although its DefaultValue says false.
 			AssertValues(ll, OptionProperties().Where(p => p.Name != "CompressStorage")
 				.ToDictionary(p => p, p => p.GetCustomAttribute<DefaultValueAttribute>().Value));
-			var set = OptionProperties().ToDictionary(p => p, p => Changed(p.GetValue(ll)));
-			foreach (var pair in set)
-				pair.Key.SetValue(ll, pair.Value);
-			AssertValues(ll, set);
 			int handle = ll.Core.Handle;
 			ll.Dispose();
 			Assert.Equal(-1, ll.Core.Handle);

@@ -12,8 +12,8 @@
  *   LlSetDebug mode=Enabled|LogToFile                 (Disabled, Enabled, Enabled|LogToFile)
  *   LlSetOption option=AutoMultiPage value=1          (option names as LlOption; unknown as numbers)
  *   LlGetOption option=AutoMultiPage -> 1
- *   LlSetOptionString option=LogFilePath value="/tmp/x.log"   (LicensingInfo, ProjectPassword:
- *   LlGetOptionString option=LogFilePath -> "/tmp/x.log"       value=(set) or (empty), never the text)
+ *   LlSetOptionString option=LogFilePath value="x.log" (LicensingInfo, ProjectPassword:
+ *   LlGetOptionString option=LogFilePath -> "x.log"    value=(set) or (empty), never the text)
  *   LlSetNotificationCallback callback=set            (or null)
  *   LlSetDlgboxMode mode=0x1000a
  *   LlDefineVariableStart                             (LlDefineFieldStart, LlDefineChartFieldStart)

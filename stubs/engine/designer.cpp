@@ -2,10 +2,10 @@
  * Stand-in for the native report engine (not the real engine): the designer and its file dialog.
  * No window is shown: the file dialog confirms the proposed file, and the designer plays one short
  * session and logs what it would show. Log lines, in the order of a session:
- *   LlSelectFileDlgTitleEx title="Open" type=0x2 file="/tmp/a.lst" -> confirmed   (or -> aborted)
- *   LlDefineLayout title="Designer" type=0x2 file="/tmp/a.lst"
+ *   LlSelectFileDlgTitleEx title="Open" type=0x2 file="a.lst" -> confirmed   (or -> aborted)
+ *   LlDefineLayout title="Designer" type=0x2 file="a.lst"
  *   Designer refused: LicensingInfo is set -> -105
- *   Designer project file="/tmp/a.lst" -> new                    (-> loaded, or -> error -24)
+ *   Designer project file="a.lst" -> new                         (-> loaded, or -> error -24)
  *   Callback ModifyMenu menu=0x1
  *   Callback EnableMenu menu=0x1
  *   Callback ShowHelp type=Context context=1 -> 0                (only with HelpAvailable)
@@ -24,10 +24,10 @@
  *   Callback SelectMenu command=1 -> 0                           (1: the application saves;
  *   Designer save left to the application                         the session ends here)
  *   Callback InfoMeter type=0 total=100 current=0
- *   Designer saved file="/tmp/a.lst"                             (or -> error -24)
+ *   Designer saved file="a.lst"                                  (or -> error -24)
  *   Callback InfoMeter type=0 total=100 current=100
- *   Callback SaveFilename file="/tmp/a.lst"
- *   Designer last file key="software/evrilix/.../app" file="/tmp/a.lst"   (or -> not written)
+ *   Callback SaveFilename file="a.lst"
+ *   Designer last file key="software/evrilix/.../app" file="a.lst"   (or -> not written)
  */
 #include "engine.h"
 #include "project.h"

@@ -234,8 +234,6 @@ template <class F> void WithDC(Canvas &c, F f)
 	GdipReleaseDC(c.graphics, hdc);
 }
 
-/* A string of a callback structure after the callback: the wrapper that writes the structure back
-   (StructureToPtr(..., true)) frees ours, and under Mono the new one points into managed memory */
 /* A callback with LL_PRINTER: the stand-in printer and a DC, the page's or one made for the call */
 int PrinterCallback(Job *j, int msg, const char *name, Canvas *page = nullptr)
 {
