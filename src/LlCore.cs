@@ -130,7 +130,9 @@ namespace evrilix.ListLabel12
 		}
 
 		/// <summary>
-		/// True between a successful print start and its end; definitions made outside belong to the designer.
+		/// True between a successful print start and its end or the next definition start (the
+		/// application defines anew, as for a design after a print broken off); definitions made
+		/// outside belong to the designer.
 		/// </summary>
 		internal bool IsPrinting
 		{
@@ -234,6 +236,7 @@ namespace evrilix.ListLabel12
 
 		public void LlDefineVariableStart()
 		{
+			m_IsPrinting = false;
 			Check(Native.LlDefineVariableStart(m_Handle));
 		}
 
@@ -254,6 +257,7 @@ namespace evrilix.ListLabel12
 
 		public void LlDefineFieldStart()
 		{
+			m_IsPrinting = false;
 			Check(Native.LlDefineFieldStart(m_Handle));
 		}
 
@@ -274,6 +278,7 @@ namespace evrilix.ListLabel12
 
 		public void LlDefineChartFieldStart()
 		{
+			m_IsPrinting = false;
 			Check(Native.LlDefineChartFieldStart(m_Handle));
 		}
 

@@ -173,16 +173,39 @@ namespace ListLabel12.Tests
 		}
 
 		[Fact]
+		public void DesignAfterAPrintBrokenOffSeesDesignModeAndEveryDefinition()
+		{
+			using (ListLabel ll = new ListLabel(LlLanguage.English))
+			{
+				List<bool> designMode = new List<bool>();
+				ll.DefineFields += (s, e) =>
+				{
+					ll.Fields.AddFromDataRow(CustomersAndOrders().Tables["Customers"].Rows[0], (o, a) => designMode.Add(a.IsDesignMode));
+					if (!e.IsDesignMode)
+						throw new InvalidOperationException("broken off");
+				};
+				File.WriteAllText(TempFile("id.lst"), "type=List\ncolumn=Customers.ID\n");
+				Assert.Throws<InvalidOperationException>(() => ll.Print(LlProject.List, TempFile("id.lst")));
+				designMode.Clear();
+				ll.Design(LlProject.List, TempFile("new.lst"));
+				Assert.Equal(new[] { true, true }, designMode);
+				Assert.Equal(new[] { "type=List", "rows=10", "column=Customers.ID", "column=Customers.Name" }, File.ReadAllLines(TempFile("new.lst")));
+			}
+		}
+
+		[Fact]
 		public void DictionaryDisplayNamesReachTheDesigner()
 		{
 			using (ListLabel ll = new ListLabel(LlLanguage.English, true, m_Log))
 			{
 				ll.Dictionary.Fields.Add("Customers", "Kunden");
 				ll.Dictionary.Fields.Add("Name", "Kundenname");
+				ll.Dictionary.Fields.Add("Customers.ID", "Kundennummer");
 				ll.SetDataBinding(CustomersAndOrders(), "Customers");
 				ll.AutoShowSelectFile = false;
 				ll.Design(LlProject.List, TempFile("names.lst"));
 				Assert.Contains("Designer field name=\"Customers.Name\" type=Text display=\"Kunden.Kundenname\"", LogLines("Designer field"));
+				Assert.Contains("Designer field name=\"Customers.ID\" type=Numeric display=\"Kundennummer\"", LogLines("Designer field"));
 				Assert.Contains("Designer sort order table=\"Customers\" id=\"Name ASC\" display=\"Kundenname [+]\"", LogLines("Designer sort order"));
 				Assert.Contains("Designer table name=\"Customers\" display=\"Kunden\"", LogLines("Designer table"));
 			}

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using evrilix.ListLabel12;
 using Xunit;
 
@@ -100,6 +102,36 @@ namespace ListLabel12.Tests
 				Assert.Contains("ADD2 wants a positive first number",
 					Assert.Throws<LL_Expression_Exception>(() => ll.EvaluateExpression("ADD2(-1, 3)", false)).Message);
 				Assert.Throws<LL_Expression_Exception>(() => ll.EvaluateExpression("ADD2(1)", false));
+			}
+		}
+
+		[Fact]
+		public void FunctionResultsReadInTheProcessCulture()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			string locale = Environment.GetEnvironmentVariable("LC_ALL");
+			try
+			{
+				using (ListLabel ll = new ListLabel(LlLanguage.English))
+				{
+					ll.DesignerFunctions.Add(Add2());
+					DesignerFunction due = new DesignerFunction();
+					due.FunctionName = "DUE";
+					due.ResultType = LlParamType.Date;
+					due.EvaluateFunction += (s, e) => e.ResultValue = new DateTime(2030, 1, 13);
+					ll.DesignerFunctions.Add(due);
+					Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+					Assert.Equal(10.5, ll.EvaluateExpression("ADD2(10, 0.5)", false));
+					// Mono takes the culture from the locale
+					Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+					Environment.SetEnvironmentVariable("LC_ALL", "en_GB.UTF-8");
+					Assert.Equal(new DateTime(2030, 1, 13), ll.EvaluateExpression("DUE()", false));
+				}
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+				Environment.SetEnvironmentVariable("LC_ALL", locale);
 			}
 		}
 

@@ -84,12 +84,15 @@ namespace ListLabel12.Tests
 		}
 
 		[Fact]
-		public void CultureJobKeepsItsLanguageWhenReopened()
+		public void CultureJobKeepsItsLanguageAndLogWhenReopened()
 		{
+			string log = Path.Combine(m_Dir, "b.log");
 			using (ListLabel ll = new ListLabel(new CultureInfo("de-DE"), true, m_Log))
 			{
+				ll.DebugLogFilePath = log;
 				ll.MaxRTFVersion = 0x200;
 				Assert.All(LogLines("LlJobOpen"), l => Assert.StartsWith("LlJobOpenLCID lcid=1031 language=German", l));
+				Assert.StartsWith("LlJobOpenLCID lcid=1031 language=German", File.ReadAllLines(log).Single(l => l.StartsWith("LlJobOpen")));
 			}
 		}
 

@@ -238,14 +238,17 @@ namespace ListLabel12.Tests
 		[InlineData("type=List\ntable=Customers\ncolumn=Customers.Name\n", typeof(LL_BadDatabaseStructure_Exception))]
 		[InlineData("type=List\ncolumn=Qty +\n", typeof(LL_Expression_Exception))]
 		[InlineData("licence", typeof(LL_LicenseViolation_Exception))]
+		[InlineData("unwritable", typeof(LL_CannotCreateTempFile_Exception))]
 		public void PrintErrors(string project, Type exception)
 		{
-			string file = project == "missing" ? Path.Combine(m_Dir, "none.lst") : Project("e.lst", project == "licence" ? "type=List\n" : project);
+			string file = project == "missing" ? Path.Combine(m_Dir, "none.lst") : Project("e.lst", project.Contains("=") ? project : "type=List\n");
 			using (ListLabel ll = new ListLabel(LlLanguage.English))
 			{
 				Records(ll, 1);
 				if (project == "licence")
 					ll.LicensingInfo = "key";
+				if (project == "unwritable")
+					Export(ll, "none/out.txt");
 				Assert.Equal(exception, Record.Exception(() => ll.Print(LlProject.List, file, false, LlPrintMode.Export)).GetType());
 			}
 		}

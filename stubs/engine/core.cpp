@@ -132,6 +132,7 @@ int DefineStart(int h, int set)
 		return BadJob(fn.c_str(), h);
 	Log(j, "%s", fn.c_str());
 	j->defs[set].clear();
+	UnloadProject(j);                                       /* the application defines anew: every name is used again */
 	return 0;
 }
 
@@ -315,6 +316,8 @@ intptr_t GetOption(Job *j, int option)
 
 std::string GetOptionString(Job *j, int option)
 {
+	if (option == LL_OPTIONSTRING_LOGFILEPATH)
+		j = &Defaults();                                    /* the log file is the process's, whichever job set it */
 	auto it = j->optionStrings.find(option);
 	return it == j->optionStrings.end() ? std::string() : it->second;
 }
@@ -464,7 +467,7 @@ int LlSetOptionString(int hJob, int nOption, const llchar *pszValue)
 	if (!j)
 		return BadJob("LlSetOptionString", hJob);
 	std::string value = U8(pszValue);
-	j->optionStrings[nOption] = value;
+	(nOption == LL_OPTIONSTRING_LOGFILEPATH ? Defaults() : *j).optionStrings[nOption] = value;
 	Log(j, "LlSetOptionString option=%s value=%s%s", OptionStringName(nOption).c_str(),
 		OptionStringForLog(nOption, value).c_str(), DefaultsTag(hJob));
 	return 0;

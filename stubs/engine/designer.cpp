@@ -45,9 +45,13 @@ namespace {
 
 enum { MENU_HANDLE = 1, HELP_CONTEXT_ID = 1, SAVE_COMMAND = 1 };
 
-/* The display name: each part of the name between . : @ through the dictionary. */
+/* The display name: the whole name's own entry, else each part of the name between . : @ through
+   the dictionary. */
 std::string DisplayName(Job *j, const std::string &name)
 {
+	for (const auto &entry : j->dictionary)
+		if (NamesEqual(j, entry.first, name))
+			return entry.second;
 	std::string out, part;
 	auto flush = [&]() {
 		for (const auto &entry : j->dictionary)
@@ -194,6 +198,7 @@ int LlDefineLayout(int hJob, intptr_t hWnd, const llchar *pszTitle, int nType, c
 	if (!j)
 		return BadJob("LlDefineLayout", hJob);
 	Log(j, "LlDefineLayout title=%s type=0x%x file=%s", Quote(pszTitle).c_str(), (unsigned)nType, Quote(pszFile).c_str());
+	EndPrintLeftOpen(j);
 	if (!GetOptionString(j, LL_OPTIONSTRING_LICENSINGINFO).empty())
 		return Log(j, "Designer refused: LicensingInfo is set -> -105"), -105;
 	int type = nType & LL_PROJECT_MASK;

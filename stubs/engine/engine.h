@@ -75,6 +75,7 @@ struct Job
 	Job &operator=(const Job &) = delete;
 	~Job() { if (print) PrintStateFree(print); }
 };
+void EndPrintLeftOpen(Job *j);                              /* print.cpp: a print without LlPrintEnd ends, writing nothing */
 
 /* The one lock of the engine (recursive); GetJob, job open/close, the defaults and Log take it. */
 std::recursive_mutex &EngineLock();
@@ -96,7 +97,8 @@ int Callback(Job *j, int msg, intptr_t lParam);
 bool NamesEqual(Job *j, const std::string &a, const std::string &b);
 const Definition *FindDefinition(Job *j, int set, const std::string &name);
 /* The "used" rule: until SetUsedNames, every name is used; after it only the names given (a
-   trailing '*' in the asked name matches every name with that prefix). UnloadProject undoes it. */
+   trailing '*' in the asked name matches every name with that prefix). UnloadProject (at the
+   print's end or a definition start) undoes it. */
 void SetUsedNames(Job *j, const std::vector<std::string> &names);
 void UnloadProject(Job *j);
 int IsUsed(Job *j, const std::string &name);

@@ -26,6 +26,7 @@
  */
 #include "engine.h"
 
+#include <algorithm>
 #include <cctype>
 #include <cstdlib>
 #include <cstring>
@@ -139,7 +140,26 @@ VARIANT ToVariant(const Value &v)
 	return r;
 }
 
-/* A date in text: y-m-d, m/d/y or d.m.y, then h:m[:s] [AM|PM]; a plain number is the OLE date. */
+/* A number in text, its decimal separator a point or a comma (.NET's ToString in the current culture). */
+double TextNumber(std::string s)
+{
+	std::replace(s.begin(), s.end(), ',', '.');
+	return ParseNumber(s);
+}
+
+/* Whether the process's locale (where Mono takes its culture from) writes d/m/y: any but unset, C, POSIX, en_US. */
+bool DayFirst()
+{
+	const char *vars[] = { "LC_ALL", "LC_TIME", "LANG" };
+	std::string locale;
+	for (const char *var : vars)
+		if (locale.empty() && getenv(var))
+			locale = getenv(var);
+	locale = locale.substr(0, locale.find_first_of(".@"));
+	return !locale.empty() && locale != "C" && locale != "POSIX" && locale != "en_US";
+}
+
+/* A date in text: y-m-d, m/d/y (d/m/y by the locale) or d.m.y, then h:m[:s] [AM|PM]; a plain number is the OLE date. */
 double TextDate(const std::string &s)
 {
 	size_t sep = s.find_first_of("-/.", s.find_first_of("0123456789"));
@@ -152,6 +172,8 @@ double TextDate(const std::string &s)
 		else
 			p++;
 	long y = s[sep] == '-' ? n[0] : n[2], m = s[sep] == '.' ? n[1] : s[sep] == '-' ? n[1] : n[0], d = s[sep] == '/' ? n[1] : s[sep] == '.' ? n[0] : n[2];
+	if (s[sep] == '/' && DayFirst())
+		std::swap(m, d);
 	long h = n[3] % 12 + (strcasestr(s.c_str(), "PM") ? 12 : strcasestr(s.c_str(), "AM") ? 0 : n[3] / 12 * 12);
 	y -= m <= 2;                                            /* days from 1970-01-01, then the OLE epoch */
 	long era = (y >= 0 ? y : y - 399) / 400, yoe = y - era * 400, doy = (153 * (m + (m > 2 ? -3 : 9)) + 2) / 5 + d - 1;
@@ -168,7 +190,7 @@ Value FromVariant(const VARIANT &v, int fieldType)
 	switch (fieldType)
 	{
 	case LL_NUMERIC:
-		return text ? MakeNumber(ParseNumber(raw.text)) : MakeNumber(raw.kind == Value::Bool ? raw.boolean : raw.number);
+		return text ? MakeNumber(TextNumber(raw.text)) : MakeNumber(raw.kind == Value::Bool ? raw.boolean : raw.number);
 	case LL_BOOLEAN:
 		return text ? MakeBool(strcasecmp(raw.text.c_str(), "true") == 0 || raw.text == "1") : MakeBool(raw.kind == Value::Bool ? raw.boolean : raw.number != 0);
 	case LL_DATE:

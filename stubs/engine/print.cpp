@@ -5,8 +5,9 @@
  * LlPrintWithBoxStart loads the project (project.h), parses its expressions and checks the
  * database structure. LlPrint, LlPrintFields, LlPrintFieldsEnd and LlPrintDeclareChartRow collect
  * the lines of the current page; a page is drawn on a GDI+ bitmap (A4 at 100 dpi) when it ends.
- * LlPrintEnd writes the output: the preview file (storage.h) for Preview, PreviewControl and the
- * export target "PRV", else the transcript (a text file):
+ * The first LlPrint creates the output file (-46 when it can't); LlPrintEnd writes it: the preview
+ * file (storage.h) for Preview, PreviewControl and the export target "PRV", else the transcript
+ * (a text file):
  *   --- page 1 ---                 a header line per page, then its lines:
  *   <text line>                    the text object's lines (lists: once at the top of each page)
  *   a | b                          a table row, its columns separated by " | "
@@ -19,7 +20,9 @@
  * (or field) prints that user object: DrawUserObject in its area instead of its text.
  * Log lines (beside one "<Function> ..." line per call):
  *   Print page=1 line="a | b"      each transcript line as its page is drawn
+ *   Print output="a.txt" created=1 the output file, created when the first page starts
  *   Print page=1 end lines=5       each page drawn
+ *   Print left open: ended without output   the designer opened while a print was not ended
  *   Callback InfoMeter total=4 current=2, Callback FailsFilter, Callback ExpressionError text="..."
  *   Callback ChangeDCPropertiesPage printer="Stand-in printer" -> 0   (HostPrinter, ...Create, ...Doc)
  *   Callback PrintJobInfo job=1 state=3                               (printer only)
@@ -147,13 +150,30 @@ struct PrintState
 	std::vector<std::string> chartRows;                     /* declared, printed at the table's end */
 };
 
+/* Frees the pages' bitmaps (kept for the preview file until the print ends). */
+void FreePages(PrintState &s)
+{
+	for (Page &p : s.pages)
+		if (p.bitmap)
+			GdipDisposeImage(p.bitmap), p.bitmap = nullptr;
+}
+
 void PrintStateFree(PrintState *state)
 {
 	if (state)
-		for (Page &p : state->pages)
-			if (p.bitmap)
-				GdipDisposeImage(p.bitmap);
+		FreePages(*state);
 	delete state;
+}
+
+void EndPrintLeftOpen(Job *j)
+{
+	if (!j->print || !j->print->printing)
+		return;
+	Log(j, "Print left open: ended without output");
+	FreePages(*j->print);
+	j->print->pages.clear();
+	j->print->printing = false;
+	UnloadProject(j);
 }
 
 #define JOB(name) Job *j = GetJob(hJob); if (!j) return BadJob(name, hJob)
@@ -450,9 +470,7 @@ std::string MissingStructure(Job *j, const Project &p)
 int Start(Job *j, int nType, const std::string &file, int mode)
 {
 	PrintState &s = State(j);
-	for (Page &p : s.pages)
-		if (p.bitmap)
-			GdipDisposeImage(p.bitmap);
+	FreePages(s);
 	std::string tempPath = s.tempPath;
 	s = PrintState();
 	s.tempPath = tempPath;
@@ -530,6 +548,16 @@ std::string OutputPath(PrintState &s, bool &preview)
 	return Join(folder, s.exportParams.count("Export.File") ? s.exportParams["Export.File"] : Stem(s.file) + "." + ext);
 }
 
+/* The first page starts: the output file is created (its text is written at the end). */
+bool CreateOutput(Job *j, PrintState &s)
+{
+	bool preview;
+	std::string path = OutputPath(s, preview);
+	FILE *f = fopen(path.c_str(), "w");
+	Log(j, "Print output=%s created=%d", Quote(path).c_str(), f != nullptr);
+	return f && fclose(f) == 0;
+}
+
 } // namespace
 
 int LlPrintWithBoxStart(int hJob, int nType, const llchar *pszFile, int nPrintMode, int nBoxType, intptr_t hWnd, const llchar *pszTitle)
@@ -544,6 +572,8 @@ int LlPrintWithBoxStart(int hJob, int nType, const llchar *pszFile, int nPrintMo
 int LlPrint(int hJob)
 {
 	PRINTING("LlPrint");
+	if (s.pages.empty() && !CreateOutput(j, s))
+		return Log(j, "LlPrint -> -46"), -46;
 	if (s.type == LL_PROJECT_LIST)
 	{
 		bool start = !s.pageOpen || s.pageFull || s.reset;
@@ -690,9 +720,7 @@ int LlPrintEnd(int hJob, int nPages)
 			}
 		ok = f && fclose(f) == 0;
 	}
-	for (Page &p : s.pages)
-		if (p.bitmap)
-			GdipDisposeImage(p.bitmap), p.bitmap = nullptr;
+	FreePages(s);
 	Log(j, "LlPrintEnd pages=%d output=%s written=%d -> %d", count, Quote(path).c_str(), (int)ok, ok ? 0 : -13);
 	/* the printer's job: its states, unless the application does not supervise print jobs */
 	static std::atomic<int> jobs(0);
