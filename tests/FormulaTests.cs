@@ -110,23 +110,20 @@ namespace ListLabel12.Tests
 		{
 			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 			string locale = Environment.GetEnvironmentVariable("LC_ALL");
+			DesignerFunction due = new DesignerFunction();
+			due.FunctionName = "DUE";
+			due.ResultType = LlParamType.Date;
+			due.EvaluateFunction += (s, e) => e.ResultValue = new DateTime(2030, 1, 13);
+			using (ListLabel ll = new ListLabel(LlLanguage.English))
 			try
 			{
-				using (ListLabel ll = new ListLabel(LlLanguage.English))
-				{
-					ll.DesignerFunctions.Add(Add2());
-					DesignerFunction due = new DesignerFunction();
-					due.FunctionName = "DUE";
-					due.ResultType = LlParamType.Date;
-					due.EvaluateFunction += (s, e) => e.ResultValue = new DateTime(2030, 1, 13);
-					ll.DesignerFunctions.Add(due);
-					Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-					Assert.Equal(10.5, ll.EvaluateExpression("ADD2(10, 0.5)", false));
-					// Mono takes the culture from the locale
-					Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
-					Environment.SetEnvironmentVariable("LC_ALL", "en_GB.UTF-8");
-					Assert.Equal(new DateTime(2030, 1, 13), ll.EvaluateExpression("DUE()", false));
-				}
+				ll.DesignerFunctions.Add(Add2());
+				ll.DesignerFunctions.Add(due);
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				Assert.Equal(10.5, ll.EvaluateExpression("ADD2(10, 0.5)", false));
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");   // as Mono takes it from LC_ALL
+				Environment.SetEnvironmentVariable("LC_ALL", "en_GB.UTF-8");
+				Assert.Equal(new DateTime(2030, 1, 13), ll.EvaluateExpression("DUE()", false));
 			}
 			finally
 			{
