@@ -123,7 +123,7 @@ namespace evrilix.ListLabel12 {
                 System.Data.DataTable t = new System.Data.DataTable();
                 if ((datatable != null)) {
                     foreach (System.Data.DataRow row in datatable.Rows) {
-                        System.Data.DataColumn col = new System.Data.DataColumn(((string)(row["ColumnName"])), ((Type)(row["DataType"])));
+                        System.Data.DataColumn col = new System.Data.DataColumn((t.Columns.Contains((string)(row["ColumnName"])) ? ((string)(row["ColumnName"])) + t.Columns.Count : ((string)(row["ColumnName"]))), ((Type)(row["DataType"])));
                         t.Columns.Add(col);
                     }
                     _dr = t.NewRow();
@@ -308,7 +308,7 @@ namespace evrilix.ListLabel12 {
                     if ((rec is System.Data.IDataReader)) {
                         System.Data.IDataReader dr = ((System.Data.IDataReader)(rec));
                         for (int i = 0; (i < dr.FieldCount); i = (i + 1)) {
-                            _Items.Add(dr.GetName(i), dr.GetValue(i));
+                            _Items.Add((_Items.ContainsKey(dr.GetName(i)) ? dr.GetName(i) + i : dr.GetName(i)), dr.GetValue(i));
                         }
                     }
                     else {
@@ -707,7 +707,7 @@ namespace evrilix.ListLabel12 {
             Type buildTargetType = targetType;
             Type arrayType = null;
             
-            if ((targetType.IsGenericType == false) && (targetType.BaseType.IsGenericType == true)) {
+            if ((targetType.IsGenericType == false) && (typeof(System.Collections.IEnumerable).IsAssignableFrom(targetType) == true) && (targetType.BaseType.IsGenericType == true)) {
                 buildTargetType = targetType.BaseType.GetGenericArguments()[0];
             }
             PropertyInfo[] propInfo = null;
@@ -776,7 +776,7 @@ namespace evrilix.ListLabel12 {
             if (passedObj != null) {
                 object curObject = null;
                 System.Collections.IEnumerable castToEnumerable = null;
-                if ((passedObj.GetType().IsGenericType == true) || (passedObj.GetType().BaseType.IsGenericType == true)) {
+                if ((passedObj is System.Collections.IEnumerable) && ((passedObj.GetType().IsGenericType == true) || (passedObj.GetType().IsArray == true) || (passedObj.GetType().BaseType.IsGenericType == true))) {
                     castToEnumerable = ((System.Collections.IEnumerable)(passedObj));
                 }
             
@@ -784,7 +784,7 @@ namespace evrilix.ListLabel12 {
 
             System.Collections.IEnumerator passedObjEnumerator = ((castToEnumerable != null) ? castToEnumerable.GetEnumerator() : null);
             if ((passedObjEnumerator != null))
-              passedObjEnumerator.Reset();
+              try { passedObjEnumerator.Reset(); } catch (NotSupportedException) { }
             while (((passedObjEnumerator != null) == false) || (passedObjEnumerator.MoveNext())) {
                 bool hasValidList = false;
 
@@ -799,11 +799,14 @@ namespace evrilix.ListLabel12 {
                 else {
                     curObject = passedObj;
                 }
+                if ((curObject == null)) {
+                    continue;
+                }
                 if ((propInfo == null)) {
-                    propInfo = curObject.GetType().GetProperties();
+                    propInfo = buildTargetType.GetProperties();
                 }
                 if ((fieldInfo == null)) {
-                    fieldInfo = curObject.GetType().GetFields();
+                    fieldInfo = buildTargetType.GetFields();
                 }
                 foreach (System.Reflection.PropertyInfo p in propInfo) {
                     if ((p.CanRead == true) 
@@ -843,7 +846,7 @@ namespace evrilix.ListLabel12 {
                     arrayType = null;
                     foreach (System.Reflection.PropertyInfo p in dependentPropInfo) {
                         arrayType = p.PropertyType;
-                        Type targetListType = ((arrayType.IsGenericType == true) ? arrayType.GetGenericArguments()[0] : arrayType);
+                        Type targetListType = ((arrayType.IsArray == true) ? arrayType.GetElementType() : (((arrayType.IsGenericType == true) && (typeof(System.Collections.IEnumerable).IsAssignableFrom(arrayType) == true)) ? arrayType.GetGenericArguments()[0] : arrayType));
 
                         if (visitedTypeStack.Contains(targetListType) == false)
                         {
@@ -859,7 +862,7 @@ namespace evrilix.ListLabel12 {
                     }
                     foreach (FieldInfo f in dependentFieldInfo) {
                         arrayType = f.FieldType;
-                        Type targetListType = ((arrayType.IsGenericType == true) ? arrayType.GetGenericArguments()[0] : arrayType);
+                        Type targetListType = ((arrayType.IsArray == true) ? arrayType.GetElementType() : (((arrayType.IsGenericType == true) && (typeof(System.Collections.IEnumerable).IsAssignableFrom(arrayType) == true)) ? arrayType.GetGenericArguments()[0] : arrayType));
 
                         if (visitedTypeStack.Contains(targetListType) == false)
                         {

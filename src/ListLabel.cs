@@ -527,9 +527,7 @@ namespace evrilix.ListLabel12
 
 		protected DateTime JulianToDate(double myDate)
 		{
-			string sDate = myDate.ToString("00000000");
-			DateTime result = new DateTime(int.Parse(sDate.Substring(4, 4)), int.Parse(sDate.Substring(2, 2)),
-				int.Parse(sDate.Substring(0, 2)));
+			DateTime result = new DateTime(1899, 12, 30, 0, 0, 0).AddDays(myDate);
 			return result;
 		}
 
@@ -2462,7 +2460,7 @@ namespace evrilix.ListLabel12
 
 		#region CompressStorage
 
-		[LlCategory(CategoryPreview), DefaultValue(false)]
+		[LlCategory(CategoryPreview), DefaultValue(true)]
 		[Description("The preview files are stored in a compressed format.")]
 		public bool CompressStorage
 		{
@@ -3103,7 +3101,7 @@ namespace evrilix.ListLabel12
 
 						if (m_oDataViewManager == null)
 						{
-							if (dt.Rows.Count > 0)
+							if (dt.DefaultView.Count > 0)
 							{
 								DefineData(dt.DefaultView[0].Row, 1);
 							}
@@ -3777,7 +3775,7 @@ namespace evrilix.ListLabel12
 			{
 				string sKey = string.Format("Software\\evrilix\\CMBTLL\\{0}", System.Diagnostics.Process.GetCurrentProcess().ProcessName);
 				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(sKey))
-					return key.GetValue("LastFile").ToString();
+					return (key == null) ? string.Empty : Convert.ToString(key.GetValue("LastFile"));
 			}
 		}
 

@@ -58,6 +58,8 @@ namespace ListLabel12.Tests
 					ll.Fields.Add("Qty", 12);
 				};
 				ll.SaveFilename += (s, e) => saved.Add(e.FileName);
+				Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\evrilix\CMBTLL\" + System.Diagnostics.Process.GetCurrentProcess().ProcessName, false);
+				Assert.Equal("", ll.LastDesignerFile);
 
 				ll.Design(LlProject.List, file);
 				Assert.Equal(new[] { "type=List", "rows=10", "text=Company", "text=Total", "text=Signature",

@@ -60,9 +60,7 @@ namespace ListLabel12.Tests
 			ListLabel ll = new ListLabel(LlLanguage.English, true, m_Log);
 			Assert.NotEqual(-1, ll.Core.Handle);
 			Assert.Single(LogLines("LlJobOpen language=English"), l => l.EndsWith("job=" + ll.Core.Handle));
-			// Init sets CompressStorage = true although its DefaultValue says false.
-			AssertValues(ll, OptionProperties().Where(p => p.Name != "CompressStorage")
-				.ToDictionary(p => p, p => p.GetCustomAttribute<DefaultValueAttribute>().Value));
+			AssertValues(ll, OptionProperties().ToDictionary(p => p, p => p.GetCustomAttribute<DefaultValueAttribute>().Value));
 			int handle = ll.Core.Handle;
 			ll.Dispose();
 			Assert.Equal(-1, ll.Core.Handle);
@@ -167,9 +165,18 @@ namespace ListLabel12.Tests
 			}
 		}
 
+		class DateListLabel : ListLabel
+		{
+			public DateListLabel() : base(LlLanguage.English) { }
+			public DateTime RoundTrip(DateTime date) { return JulianToDate(DateToJulian(date)); }
+		}
+
 		[Fact]
 		public void ValuesReachEngineByTypeInInvariantCulture()
 		{
+			using (DateListLabel ll = new DateListLabel())
+				Assert.Equal(new DateTime(2020, 1, 2, 12, 0, 0), ll.RoundTrip(new DateTime(2020, 1, 2, 12, 0, 0)));
+
 			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
 			try

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Web;
 using evrilix.ListLabel12;
 using Xunit;
@@ -193,17 +196,25 @@ namespace ListLabel12.Tests
 		}
 
 		public class Order { public int Id { get; set; } }
-		public class Customer { public string Name { get; set; } public List<Order> Orders { get; set; } }
+		public class Customer
+		{
+			public string Name { get; set; }
+			public List<Order> Orders { get; set; }
+			public ConcurrentQueue<Order> Queued { get; set; }
+			public Order[] Past { get; set; }
+		}
 
 		[Fact]
 		public void GenericListWithAListMember()
 		{
 			using (ListLabel ll = new ListLabel(LlLanguage.English))
 			{
-				ll.DataSource = new List<Customer> { new Customer { Name = "Ann", Orders = new List<Order> { new Order { Id = 1 }, new Order { Id = 2 } } },
+				ll.DataSource = new List<Customer> { new Customer { Name = "Ann", Orders = new List<Order> { new Order { Id = 1 }, new Order { Id = 2 } },
+						Queued = new ConcurrentQueue<Order>(new[] { new Order { Id = 4 } }), Past = new[] { new Order { Id = 5 }, new Order { Id = 6 } } },
 					new Customer { Name = "Bob", Orders = new List<Order> { new Order { Id = 3 } } } };
-				string text = DesignAndPrint(ll, "list", p => p.Substring(0, p.IndexOf("column=", p.IndexOf("table=>"))) + "column=Customer_Orders.Id\n");
-				Assert.Contains("Ann\n  Customer_Orders: 1\n  Customer_Orders: 2\nCustomer: ", text);
+				string text = DesignAndPrint(ll, "list", p => p.Substring(0, p.IndexOf("column=", p.IndexOf("table=>"))) + "column=Customer_Orders.Id\n"
+					+ "table=>Customer_Queued@Customer2Queued\ncolumn=Customer_Queued.Id\ntable=>Customer_Past@Customer2Past\ncolumn=Customer_Past.Id\n");
+				Assert.Contains("Ann\n  Customer_Orders: 1\n  Customer_Orders: 2\n  Customer_Queued: 4\n  Customer_Past: 5\n  Customer_Past: 6\nCustomer: ", text);
 				Assert.Contains("Bob\n  Customer_Orders: 3\n", text);
 			}
 		}
@@ -229,6 +240,42 @@ namespace ListLabel12.Tests
 
 				ll.DataSource = t.Clone();
 				Assert.Throws<LL_NoData_Exception>(() => ll.Print());
+			}
+
+			DataTable join = new DataTable();
+			join.Columns.Add("OrderID", typeof(int));
+			join.Columns.Add("Name");
+			join.Columns.Add("Name_");
+			join.Rows.Add(10, "Ann", "Screws");
+			foreach (bool advanced in new[] { true, false })
+				using (ListLabel ll = new ListLabel(LlLanguage.English))
+				{
+					ll.AdvancedDataBinding = advanced;
+					ll.DataSource = new JoinReader(join.CreateDataReader()).GetTransparentProxy();
+					ll.AutoDesignerFile = Project("join.lst", "type=List\ncolumn=OrderID\ncolumn=Name\ncolumn=Name2\n");
+					string transcript = Export(ll, "join.txt");
+					ll.AutoDestination = LlPrintMode.Export;
+					ll.AutoShowSelectFile = false;
+					ll.Print();
+					Assert.Equal("--- page 1 ---\n10 | Ann | Screws\n", File.ReadAllText(transcript));
+				}
+		}
+
+		/// <summary>The reader of a join: a column named "X_" reads as a second "X".</summary>
+		class JoinReader : RealProxy
+		{
+			readonly IDataReader m_Reader;
+
+			public JoinReader(IDataReader reader) : base(typeof(IDataReader)) { m_Reader = reader; }
+
+			public override IMessage Invoke(IMessage msg)
+			{
+				IMethodCallMessage call = (IMethodCallMessage)msg;
+				object result = call.MethodBase.Invoke(m_Reader, call.Args);
+				if (result is DataTable)
+					foreach (DataRow row in ((DataTable)result).Rows)
+						row["ColumnName"] = ((string)row["ColumnName"]).TrimEnd('_');
+				return new ReturnMessage(call.MethodName == "GetName" ? ((string)result).TrimEnd('_') : result, null, 0, call.LogicalCallContext, call);
 			}
 		}
 
