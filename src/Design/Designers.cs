@@ -173,6 +173,7 @@ namespace evrilix.ListLabel12.Design
 					Thread infoDialogThread = new Thread(new ThreadStart(ShowInfoDialog));
 					infoDialogThread.Start();
 				}
+				regKeyCU.Close();
 			}
 			base.Initialize(component);
 		}
@@ -181,6 +182,7 @@ namespace evrilix.ListLabel12.Design
 		{
 			UIDesignerHelpForm infoForm = new UIDesignerHelpForm();
 			infoForm.ShowDialog();
+			infoForm.Dispose();
 		}
 	}
 
@@ -258,6 +260,7 @@ namespace evrilix.ListLabel12.Design
 				{
 					// Choose value via properties window
 					projectTypeToSelect = lstl.AutoProjectType;
+					SetFileDialogOptions();
 				}
 				else
 				{
@@ -410,7 +413,7 @@ namespace evrilix.ListLabel12.Design
 				{
 					DesignerFunctionParameter param = new DesignerFunctionParameter();
 					string str = (string)value;
-					string[] parts = str.Split(',');
+					string[] parts = str.Split(new char[] { ',' }, 2);
 					if (parts.Length != 2)
 						throw new ArgumentException("Cannot Convert '" + str + "' to type DesignerFunctionParameter");
 					parts[0] = parts[0].Trim();
