@@ -153,18 +153,18 @@ namespace evrilix.ListLabel12 {
             if (((_DataReader != null) 
                         && (_dr != null))) {
                 dr = _dr;
-                bool oldOle = false;
+                bool isEmptyReader = false;
                 if (isDesignMode) {
                     if (((_Source is System.Data.OleDb.OleDbDataReader) 
                                 && (_Source as System.Data.OleDb.OleDbDataReader).HasRows == false)) {
-                        oldOle = true;
+                        isEmptyReader = true;
                     }
                     if (((_Source is System.Data.SqlClient.SqlDataReader) 
                                 && (_Source as System.Data.SqlClient.SqlDataReader).HasRows == false)) {
-                        oldOle = true;
+                        isEmptyReader = true;
                     }
                 }
-                if ((oldOle == false) 
+                if ((isEmptyReader == false) 
                             || (isDesignMode == false)) {
                     for (int i = 0; i < _DataReader.FieldCount; i++) {
                         dr[i] = _DataReader.GetValue(i);

@@ -1657,7 +1657,7 @@ namespace evrilix.ListLabel12
 			bool resetProject = false;
 			int progressPercent = 0;
 			bool lastPage = false;
-			bool isPortraitOrLandscape = (printMode == LlPrintMode.Preview);
+			bool isPreview = (printMode == LlPrintMode.Preview);
 			string previewFile = string.Empty;
 			// Save old AutoMultiPage and DelayTableHeader options.
 			bool oldAutoMultiPage = m_Core.LlGetOption(LlOption.AutoMultiPage) == 1;
@@ -1804,7 +1804,7 @@ namespace evrilix.ListLabel12
 
 				if (printMode != LlPrintMode.PreviewControl)
 				{
-					isPortraitOrLandscape = m_Core.LlPrintGetOption(LlPrintOption.Dialog_Destination) == 2;
+					isPreview = m_Core.LlPrintGetOption(LlPrintOption.Dialog_Destination) == 2;
 				}
 
 				// Try to print 1 copy only, because this is done manually in Label projects
@@ -1825,7 +1825,7 @@ namespace evrilix.ListLabel12
 
 			string sPrinterBoxInfo = PrinterDriverName;
 
-			if (isPortraitOrLandscape
+			if (isPreview
 				|| printMode == LlPrintMode.PreviewControl
 				)
 			{
@@ -1867,14 +1867,14 @@ namespace evrilix.ListLabel12
 			}
 			else
 			{
-				bool bFieldsIPhase = false;
+				bool bRepeatRecord = false;
 				m_Core.LlSetOption(LlOption.AutoMultiPage, 1);
 				m_Core.LlSetOption(LlOption.DelayTableHeader, 1);
 
-				while ((bFieldsIPhase && resetProject != false && aborted == false)
+				while ((bRepeatRecord && resetProject != false && aborted == false)
 					|| (!resetProject && aborted == false))
 				{
-					if (!bFieldsIPhase)
+					if (!bRepeatRecord)
 					{
 						e = new DefineElementsEventArgs(userData, false, progressPercent, resetProject, false);
 
@@ -1898,10 +1898,10 @@ namespace evrilix.ListLabel12
 						throw new LL_CannotCreateTempFile_Exception("No sufficient rights to create a file. When printing to export, make sure you have assigned sufficient rights to Export.Path and Export.File"); 
 					}
 
-					while ((bFieldsIPhase && resetProject != false && aborted == false)
+					while ((bRepeatRecord && resetProject != false && aborted == false)
 						|| (!resetProject && aborted == false))
 					{
-						if (!bFieldsIPhase)
+						if (!bRepeatRecord)
 						{
 							e = new DefineElementsEventArgs(userData, false, progressPercent, resetProject, lastPage);
 
@@ -1930,7 +1930,7 @@ namespace evrilix.ListLabel12
 
 						aborted = m_Core.LlPrintFields() == -998;
 
-						if (!bFieldsIPhase)
+						if (!bRepeatRecord)
 						{
 							try
 							{
@@ -1944,13 +1944,13 @@ namespace evrilix.ListLabel12
 
 						if (aborted)
 						{
-							bFieldsIPhase = true;
+							bRepeatRecord = true;
 							aborted = false;
 
 							break;
 						}
 
-						bFieldsIPhase = false;
+						bRepeatRecord = false;
 
 						// there is more data but we have to deal with a page break
 						if (lastPage && resetProject == false)
@@ -1986,7 +1986,7 @@ namespace evrilix.ListLabel12
 			m_Core.LlSetOption(LlOption.AutoMultiPage, oldAutoMultiPage ? 1 : 0);
 			m_Core.LlSetOption(LlOption.DelayTableHeader, oldDelayTableHeader ? 1 : 0);
 
-			if (isPortraitOrLandscape)
+			if (isPreview)
 			{
 				m_Core.LlPreviewDisplay(previewFile, tempPath, windowHandle);
 				m_Core.LlPreviewDeleteFiles(previewFile, tempPath);
@@ -3337,7 +3337,7 @@ namespace evrilix.ListLabel12
 			bool showPrintOptions,
 			string tempPath)
 		{
-			bool isPortraitOrLandscape = (printMode == LlPrintMode.Preview);
+			bool isPreview = (printMode == LlPrintMode.Preview);
 
 			if (tempPath != null)
 			{
@@ -3452,7 +3452,7 @@ namespace evrilix.ListLabel12
 				m_Core.LlPrintSetOption(LlPrintOption.StartPage, 1);
 				if (printMode != LlPrintMode.PreviewControl)
 				{
-					isPortraitOrLandscape
+					isPreview
 						= m_Core.LlPrintGetOption(LlPrintOption.Dialog_Destination) == 2;
 				}
 			}
@@ -3467,7 +3467,7 @@ namespace evrilix.ListLabel12
 			else
 				sPrinterBoxInfo = dialogTitle;
 
-			if (isPortraitOrLandscape || printMode == LlPrintMode.PreviewControl)
+			if (isPreview || printMode == LlPrintMode.PreviewControl)
 			{
 				m_Core.LlPreviewSetTempPath(tempPath);
 			}
@@ -3572,7 +3572,7 @@ namespace evrilix.ListLabel12
 			}
 			m_Core.LlPrintEnd(0);
 
-			if (isPortraitOrLandscape)
+			if (isPreview)
 			{
 				m_Core.LlPreviewDisplay(previewFile, tempPath, (IntPtr)GetActiveWindow());
 				m_Core.LlPreviewDeleteFiles(previewFile, tempPath);
@@ -4275,8 +4275,8 @@ namespace evrilix.ListLabel12
 						Fields.Add(record.Prefix + item.Name, item.Value);
 					}
 
-					string databaseColumnName = record.Prefix.Replace(".", string.Empty);
-					Fields.Add("LL.TableName", databaseColumnName);
+					string tableName = record.Prefix.Replace(".", string.Empty);
+					Fields.Add("LL.TableName", tableName);
 
 				}
 				else
@@ -4342,7 +4342,7 @@ namespace evrilix.ListLabel12
 			throw new NotSupportedException();
 		}
 
-		void IDesignerObjectEnumeration.Next(int size, out object functions, out int count)
+		void IDesignerObjectEnumeration.Next(int size, out object objects, out int count)
 		{
 			if (m_DesignerObjectEnumerator == null)
 			{
@@ -4351,12 +4351,12 @@ namespace evrilix.ListLabel12
 
 			if (m_DesignerObjectEnumerator.MoveNext())
 			{
-				functions = m_DesignerObjectEnumerator.Current;
+				objects = m_DesignerObjectEnumerator.Current;
 				count = 1;
 			}
 			else
 			{
-				functions = null;
+				objects = null;
 				count = 0;
 				m_DesignerObjectEnumerator = null;
 			}

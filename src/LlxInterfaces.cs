@@ -62,7 +62,7 @@ namespace evrilix.ListLabel12
 	[Guid("0c29c79b-25cb-47af-a0c7-f2414d592352")]
 	public interface IDesignerObjectEnumeration
 	{
-		[PreserveSig] void Next(int size, out object functions, out int count);
+		[PreserveSig] void Next(int size, out object objects, out int count);
 		[PreserveSig] void Skip(int value);
 		[PreserveSig] void Reset();
 		[PreserveSig] IDesignerObjectEnumeration Clone();

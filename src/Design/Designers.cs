@@ -454,12 +454,12 @@ namespace evrilix.ListLabel12.Design
 
 	public class ListLabelRTFControlActionList : DesignerActionList
 	{
-		ListLabelRTFControl classLib;
+		ListLabelRTFControl rtfControl;
 		DesignerActionService designerActionSvc;
 		public ListLabelRTFControlActionList(IComponent component)
 			: base(component)
 		{
-			classLib = component as ListLabelRTFControl;
+			rtfControl = component as ListLabelRTFControl;
 			designerActionSvc = GetService(typeof(DesignerActionService)) as DesignerActionService;
 		}
 		public override DesignerActionItemCollection GetSortedActionItems()
@@ -476,11 +476,11 @@ namespace evrilix.ListLabel12.Design
 		{
 			get
 			{
-				return classLib.ParentComponent;
+				return rtfControl.ParentComponent;
 			}
 			set
 			{
-				classLib.ParentComponent = value;
+				rtfControl.ParentComponent = value;
 			}
 		}
 
@@ -488,11 +488,11 @@ namespace evrilix.ListLabel12.Design
 		{
 			get
 			{
-				return classLib.TextMode;
+				return rtfControl.TextMode;
 			}
 			set
 			{
-				classLib.TextMode = value;
+				rtfControl.TextMode = value;
 			}
 		}
 	}
@@ -517,12 +517,12 @@ namespace evrilix.ListLabel12.Design
 
 	public class ListLabelPreviewControlActionList : DesignerActionList
 	{
-		ListLabelPreviewControl classLib;
+		ListLabelPreviewControl previewControl;
 		DesignerActionService designerActionSvc;
 		public ListLabelPreviewControlActionList(IComponent component)
 			: base(component)
 		{
-			classLib = component as ListLabelPreviewControl;
+			previewControl = component as ListLabelPreviewControl;
 			designerActionSvc = GetService(typeof(DesignerActionService)) as DesignerActionService;
 		}
 		public override DesignerActionItemCollection GetSortedActionItems()
@@ -540,11 +540,11 @@ namespace evrilix.ListLabel12.Design
 		{
 			get
 			{
-				return classLib.ShowThumbnails;
+				return previewControl.ShowThumbnails;
 			}
 			set
 			{
-				classLib.ShowThumbnails = value;
+				previewControl.ShowThumbnails = value;
 			}
 		}
 
@@ -552,11 +552,11 @@ namespace evrilix.ListLabel12.Design
 		{
 			get
 			{
-				return classLib.ShowToolbar;
+				return previewControl.ShowToolbar;
 			}
 			set
 			{
-				classLib.ShowToolbar = value;
+				previewControl.ShowToolbar = value;
 			}
 		}
 
@@ -566,11 +566,11 @@ namespace evrilix.ListLabel12.Design
 		{
 			get
 			{
-				return classLib.FileName;
+				return previewControl.FileName;
 			}
 			set
 			{
-				classLib.FileName = value;
+				previewControl.FileName = value;
 			}
 		}
 	}
