@@ -241,7 +241,7 @@ namespace evrilix.ListLabel12
 		{
 			// The event args start valid, with the configured ResultType and the engine's decimal
 			// count, so a function without handlers passes every check.
-			CheckFunctionSyntaxEventArgs ea = new CheckFunctionSyntaxEventArgs((LlParamType)ResultType, pnDecs, nArgs, VarArg1, VarArg2, VarArg3, VarArg4);
+			CheckFunctionSyntaxEventArgs ea = new CheckFunctionSyntaxEventArgs(ResultType, pnDecs, nArgs, VarArg1, VarArg2, VarArg3, VarArg4);
 			OnCheckFunctionSyntax(ea);
 			// The error text is reported only when a handler has set IsValid to false; a valid
 			// result passes null.
@@ -265,7 +265,7 @@ namespace evrilix.ListLabel12
 		/// </summary>
 		int ILLXFunction.Execute(out object pVarRes, out int pnTypeRes, out int pnTypeResLL, ref int pnDecs, int nArgs, [MarshalAs(UnmanagedType.Struct)] object VarArg1, [MarshalAs(UnmanagedType.Struct)] object VarArg2, [MarshalAs(UnmanagedType.Struct)] object VarArg3, [MarshalAs(UnmanagedType.Struct)] object VarArg4)
 		{
-			EvaluateFunctionEventArgs ea = new EvaluateFunctionEventArgs((LlParamType)ResultType, pnDecs, nArgs, VarArg1, VarArg2, VarArg3, VarArg4);
+			EvaluateFunctionEventArgs ea = new EvaluateFunctionEventArgs(ResultType, pnDecs, nArgs, VarArg1, VarArg2, VarArg3, VarArg4);
 			// With no handler attached, ResultValue stays null and the engine receives an empty
 			// string.
 			OnEvaluateFunction(ea);
@@ -761,11 +761,9 @@ namespace evrilix.ListLabel12
 		public class DesignerFunctionEnumerator : System.Collections.IEnumerator 
 		{
 			/// <summary>
-			/// Wraps the collection's untyped enumerator; temp keeps the collection as IEnumerable
-			/// only to obtain it.
+			/// Wraps the collection's untyped enumerator.
 			/// </summary>
 			private System.Collections.IEnumerator baseEnumerator;
-			private System.Collections.IEnumerable temp;
 			
 			/// <summary>
 			/// Constructor
@@ -775,8 +773,7 @@ namespace evrilix.ListLabel12
 			{
 				  // The enumerator comes from CollectionBase's inner list, so changing the
 				  // collection during enumeration makes MoveNext throw InvalidOperationException.
-				  temp = (System.Collections.IEnumerable) (mappings);
-				  this.baseEnumerator = temp.GetEnumerator();
+				  this.baseEnumerator = ((System.Collections.IEnumerable)mappings).GetEnumerator();
 			}
 
 			/// <summary>

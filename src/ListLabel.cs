@@ -527,8 +527,7 @@ namespace evrilix.ListLabel12
 
 		protected DateTime JulianToDate(double myDate)
 		{
-			DateTime result = new DateTime(1899, 12, 30, 0, 0, 0).AddDays(myDate);
-			return result;
+			return new DateTime(1899, 12, 30, 0, 0, 0).AddDays(myDate);
 		}
 
 		protected void UpdateDlgboxMode()
@@ -1672,13 +1671,11 @@ namespace evrilix.ListLabel12
 			{
 				if (DataSource is DataTable)
 				{
-					DataTable table = (DataTable)DataSource;
-					recordCount = table.Rows.Count;
+					recordCount = ((DataTable)DataSource).Rows.Count;
 				}
 				else if (DataSource is DataView)
 				{
-					DataView dv = (DataView)DataSource;
-					recordCount = dv.Count;
+					recordCount = ((DataView)DataSource).Count;
 				}
 			}
 
@@ -1997,7 +1994,7 @@ namespace evrilix.ListLabel12
 				string LLFile = System.IO.Path.ChangeExtension(projectFile, ".ll");
 				if (tempPath != string.Empty)
 				{
-					// combine temp path and temp need filename
+					// combine temp path and file name
 					string Filename = System.IO.Path.GetFileName(LLFile);
 					LLFile = System.IO.Path.Combine(tempPath, Filename);
 				}
@@ -2007,13 +2004,13 @@ namespace evrilix.ListLabel12
 					if (PreviewControl is PrintPreviewControl)
 					{
 						((PrintPreviewControl)PreviewControl).Document =
-							(PrintDocument)(new ListLabelDocument(new PreviewFile(LLFile, true)));
+							new ListLabelDocument(new PreviewFile(LLFile, true));
 					}
 
 					if (PreviewControl is PrintPreviewDialog)
 					{
 						((PrintPreviewDialog)PreviewControl).Document =
-							(PrintDocument)(new ListLabelDocument(new PreviewFile(LLFile, true)));
+							new ListLabelDocument(new PreviewFile(LLFile, true));
 					}
 
 					if (PreviewControl is ListLabelDocument)
@@ -2699,8 +2696,7 @@ namespace evrilix.ListLabel12
 				int PreviewRectangleWidth = m_Core.LlGetOption(LlOption.Preview_RectWidth);
 				int PreviewRectangleHeight = m_Core.LlGetOption(LlOption.Preview_RectHeight);
 
-				Rectangle rectGet = new Rectangle(PreviewRectangleLeft, PreviewRectangleTop, PreviewRectangleWidth, PreviewRectangleHeight);
-				return rectGet;
+				return new Rectangle(PreviewRectangleLeft, PreviewRectangleTop, PreviewRectangleWidth, PreviewRectangleHeight);
 			}
 			set
 			{
@@ -2921,7 +2917,7 @@ namespace evrilix.ListLabel12
 
 			if (view.Count > 0)
 			{
-				int percentValue = Convert.ToInt32((100 / m_Core.LlPrintDbGetRootTableCount()));
+				int percentValue = 100 / m_Core.LlPrintDbGetRootTableCount();
 				int count = view.Count;
 				IEnumerator enu = view.GetEnumerator();
 				enu.Reset();
@@ -2933,7 +2929,7 @@ namespace evrilix.ListLabel12
 					DefineData(oRow.Row, Level);
 					if (Level == 0)
 					{
-						int progressPercent = (int)(percentValue * (CurrentTableNo - 1)) +
+						int progressPercent = percentValue * (CurrentTableNo - 1) +
 							Convert.ToInt32(((double)i / (double)count) * percentValue);
 						m_Core.LlPrintSetBoxText(sPrintBoxInfo, progressPercent);
 					}
@@ -3260,8 +3256,7 @@ namespace evrilix.ListLabel12
 						}
 						else
 						{
-							DataTable dt1 = dr.ChildTable;
-							DataView oDataView = m_oDataViewManager.CreateDataView(dt1);
+							DataView oDataView = m_oDataViewManager.CreateDataView(dr.ChildTable);
 							if (oDataView.Count > 0)
 							{
 								DefineData(oDataView[0].Row, 1);
@@ -3583,7 +3578,7 @@ namespace evrilix.ListLabel12
 				string LLFile = System.IO.Path.ChangeExtension(previewFile, ".ll");
 				if (tempPath != string.Empty)
 				{
-					// combine temp path and temp need filename
+					// combine temp path and file name
 					string Filename = System.IO.Path.GetFileName(LLFile);
 					LLFile = System.IO.Path.Combine(tempPath, Filename);
 				}
@@ -3593,13 +3588,13 @@ namespace evrilix.ListLabel12
 					if (PreviewControl is PrintPreviewControl)
 					{
 						((PrintPreviewControl)PreviewControl).Document =
-							(PrintDocument)(new ListLabelDocument(new PreviewFile(LLFile, true)));
+							new ListLabelDocument(new PreviewFile(LLFile, true));
 					}
 
 					if (PreviewControl is PrintPreviewDialog)
 					{
 						((PrintPreviewDialog)PreviewControl).Document =
-							(PrintDocument)(new ListLabelDocument(new PreviewFile(LLFile, true)));
+							new ListLabelDocument(new PreviewFile(LLFile, true));
 					}
 
 					if (PreviewControl is ListLabelDocument)

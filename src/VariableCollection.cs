@@ -6,7 +6,6 @@
  * can register draw and edit handlers on the ListLabel object, keyed by lower-cased name.
  */
 using System;
-using evrilix.ListLabel12;
 
 namespace evrilix.ListLabel12
 {
@@ -62,8 +61,7 @@ namespace evrilix.ListLabel12
 		{
 			// Variables the loaded report does not use are skipped entirely, so they are neither
 			// registered nor sent to the engine.
-			bool isUsed = m_LL.Core.LlPrintIsVariableUsed(name);
-			if (isUsed)
+			if (m_LL.Core.LlPrintIsVariableUsed(name))
 			{
 				// The name is registered with the dictionary before the value is defined.
 				m_LL.Dictionary.Fields.AddComplex(name);
@@ -81,8 +79,7 @@ namespace evrilix.ListLabel12
 		{
 			// Same check as the string overload, but the value is passed as a handle through
 			// LlDefineVariableExtHandle.
-			bool isUsed = m_LL.Core.LlPrintIsVariableUsed(name);
-			if (isUsed)
+			if (m_LL.Core.LlPrintIsVariableUsed(name))
 			{
 				m_LL.Dictionary.Fields.AddComplex(name);
 				m_LL.Core.LlDefineVariableExtHandle(name, value, fieldType);

@@ -43,8 +43,7 @@ namespace evrilix.ListLabel12.Design
 
 		private PropertyDescriptor GetPropertyByName(string propName)
 		{
-			PropertyDescriptor prop;
-			prop = System.ComponentModel.TypeDescriptor.GetProperties(listlabelInstance)[propName];
+			PropertyDescriptor prop = System.ComponentModel.TypeDescriptor.GetProperties(listlabelInstance)[propName];
 			if (prop == null)
 				throw new ArgumentException("Matching ListLabel property not found!", propName);
 			else
@@ -311,8 +310,7 @@ namespace evrilix.ListLabel12.Design
 		{
 			if (myFileDialog != null)
 			{
-				string filter = string.Empty;
-				filter = "LL-Preview (*.LL)|*.LL|";
+				string filter = "LL-Preview (*.LL)|*.LL|";
 
 				myFileDialog.Filter = filter + "All files (*.*)|*.*";
 				myFileDialog.Title = "Open Preview File";
