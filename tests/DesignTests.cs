@@ -14,7 +14,7 @@ using Xunit;
 namespace ListLabel12.Tests
 {
 	/// <summary>
-	/// Designing reports (jobs 3, 5, 11 and 14): the designer stand-in's session, read back from the
+	/// Designing reports: the designer stand-in's session, read back from the
 	/// project file it writes and from the engine's debug log.
 	/// </summary>
 	public class DesignTests : TempFolderTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace ListLabel12.Tests
 {
 	/// <summary>
-	/// Job 10's print-time events and job 11's viewer events: what the handlers draw is read from the
+	/// Print-time events and viewer events: what the handlers draw is read from the
 	/// preview pages' pixels, the rest from the handlers' arguments and the debug log.
 	/// </summary>
 	public class EventTests : TempFolderTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace ListLabel12.Tests
 {
 	/// <summary>
-	/// Formulas (jobs 7, 8 and 9, and the formula events of job 10): EvaluateExpression, designer
+	/// Formulas: EvaluateExpression, designer
 	/// functions and designer objects, the row filter and expression errors of a printed project.
 	/// </summary>
 	public class FormulaTests : TempFolderTests

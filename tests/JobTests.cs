@@ -14,7 +14,7 @@ using Xunit;
 namespace ListLabel12.Tests
 {
 	/// <summary>
-	/// Opening and configuring a job (job 1) and defining data by hand (job 2), read back from the
+	/// Opening and configuring a job and defining data by hand, read back from the
 	/// properties and from the engine's debug log ("LlDefineVariableExt name="N" contents="3.5"
 	/// type=Numeric", "LlJobOpen language=German job=2", ...).
 	/// </summary>
@@ -55,7 +55,7 @@ namespace ListLabel12.Tests
 		}
 
 		[Fact]
-		public void Job1_OpenReadDefaultsSetAndDispose()
+		public void OpenReadDefaultsSetAndDispose()
 		{
 			ListLabel ll = new ListLabel(LlLanguage.English, true, m_Log);
 			Assert.NotEqual(-1, ll.Core.Handle);
@@ -128,7 +128,7 @@ namespace ListLabel12.Tests
 		}
 
 		[Fact]
-		public void Job2_DefineDataInHandlers()
+		public void DefineDataInHandlers()
 		{
 			using (ListLabel ll = new ListLabel(LlLanguage.English, true, m_Log))
 			using (Bitmap logo = new Bitmap(8, 8))

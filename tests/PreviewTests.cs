@@ -8,7 +8,7 @@ using Xunit;
 namespace ListLabel12.Tests
 {
 	/// <summary>
-	/// Job 12: printing to the preview in the application's own window, and the preview storage's errors.
+	/// Printing to the preview in the application's own window, and the preview storage's errors.
 	/// </summary>
 	public class PreviewTests : TempFolderTests
 	{

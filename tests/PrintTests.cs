@@ -13,7 +13,7 @@ using Xunit;
 namespace ListLabel12.Tests
 {
 	/// <summary>
-	/// Jobs 4, 6 and 16: printing lists, labels and cards, bound to data, and the print errors; each
+	/// Printing lists, labels and cards, bound to data, and the print errors; each
 	/// result is read from the transcript or the debug log.
 	/// </summary>
 	public class PrintTests : TempFolderTests
